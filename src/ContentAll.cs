@@ -1,0 +1,17 @@
+using FTPContentDistributor.Model;
+
+namespace FTPContentDistributor
+{
+    /// <summary>
+    /// Groups a content list, its optional ID and its file paths.
+    /// </summary>
+    class ContentAll
+    {
+        //コンテンツリスト情報
+        public ContentsList contentsLists;
+        //コンテンツリストID
+        public int? contentsListId;
+        //ファイルパス
+        public string[] files;
+    }
+}
