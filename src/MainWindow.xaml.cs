@@ -259,17 +259,17 @@ namespace FTPContentDistributor
 					this.ContentsListKindIcon.Source = ImageUtility.ConvertBitmapToBitmapSource(Properties.Resources.unknown_n);
 					solidBrash.Color = (Color)ColorConverter.ConvertFromString("#FFE3E3E3");
 				}
-				else if (contentsList.Kind == (int)ApplicationConfig.ContentsType.DRIVEBOARD)
+				else if (contentsList.Kind == ContentsList.KIND_WMV)
 				{
 					this.ContentsListKindIcon.Source = ImageUtility.ConvertBitmapToBitmapSource(Properties.Resources.wmv_yellow);
 					solidBrash.Color = (Color)ColorConverter.ConvertFromString("#FFDAD9A9");
 				}
-				else if (contentsList.Kind == (int)ApplicationConfig.ContentsType.ASF)
+				else if (contentsList.Kind == ContentsList.KIND_JPG)
 				{
 					this.ContentsListKindIcon.Source = ImageUtility.ConvertBitmapToBitmapSource(Properties.Resources.jpg_green);
 					solidBrash.Color = (Color)ColorConverter.ConvertFromString("#FFC3DBC3");
 				}
-				else if (contentsList.Kind == (int)ApplicationConfig.ContentsType.NPLAY)
+				else if (contentsList.Kind == ContentsList.KIND_MP4)
 				{
 					this.ContentsListKindIcon.Source = ImageUtility.ConvertBitmapToBitmapSource(Properties.Resources.wmv_yellow);
 					solidBrash.Color = (Color)ColorConverter.ConvertFromString("#4E86B2");
@@ -470,7 +470,7 @@ namespace FTPContentDistributor
 					{
 						if (contentList.Id.Equals(reservedatalist[i].ContentsListId))
 						{
-							if (reservedatalist[i].VersionType.Equals((int)ReserveData.ContentsVersionType.US))
+							if (reservedatalist[i].VersionType.Equals((int)DeliverPanelVersionType.SDF))
 							{
 								if (contentList.filePathList.Count > 0)
 								{
@@ -701,7 +701,7 @@ namespace FTPContentDistributor
 				{
 					if (contentList.Id.Equals(reservedatalist[i].ContentsListId))
 					{
-						if (reservedatalist[i].VersionType.Equals((int)ReserveData.ContentsVersionType.US))
+						if (reservedatalist[i].VersionType.Equals((int)DeliverPanelVersionType.SDF))
 						{
 							if (contentList.filePathList.Count > 0)
 							{
@@ -851,13 +851,13 @@ namespace FTPContentDistributor
 					int kind2 = FileUtility.GetKind(file);
 					// In Drive mode every file must be DRIVEBOARD or ASF and all of one kind; a
 					// mix, or any other kind, sets kind to -1 and stops the loop.
-					if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Drive)
+					if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Colorado2)
 					{
-						if (kind2 == (int)ApplicationConfig.ContentsType.ASF && kind == (int)ApplicationConfig.ContentsType.DRIVEBOARD)
+						if (kind2 == ContentsList.KIND_JPG && kind == ContentsList.KIND_WMV)
 						{ kind = -1; break; }
-						else if (kind2 == (int)ApplicationConfig.ContentsType.DRIVEBOARD && kind == (int)ApplicationConfig.ContentsType.ASF)
+						else if (kind2 == ContentsList.KIND_WMV && kind == ContentsList.KIND_JPG)
 						{ kind = -1; break; }
-						else if (kind2 == (int)ApplicationConfig.ContentsType.DRIVEBOARD || kind2 == (int)ApplicationConfig.ContentsType.ASF)
+						else if (kind2 == ContentsList.KIND_WMV || kind2 == ContentsList.KIND_JPG)
 						{ kind = kind2; }
 						else
 						{ kind = -1; break; }
@@ -876,7 +876,7 @@ namespace FTPContentDistributor
 
 				if (kind == -1)
 				{
-					if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Drive)
+					if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Colorado2)
 					{
 						Dispatcher.BeginInvoke((Action)(() =>
 						{
@@ -915,7 +915,7 @@ namespace FTPContentDistributor
                 else
                 {
 					// Can not mix Drive Board and Asf
-					if (contentsList.Kind == (int)ApplicationConfig.ContentsType.DRIVEBOARD && kind == (int)ApplicationConfig.ContentsType.ASF)
+					if (contentsList.Kind == ContentsList.KIND_WMV && kind == ContentsList.KIND_JPG)
 					{
 						Dispatcher.BeginInvoke((Action)(() =>
 						{
@@ -924,7 +924,7 @@ namespace FTPContentDistributor
 						}));
 						return false;
 					}
-					else if (contentsList.Kind == (int)ApplicationConfig.ContentsType.ASF && kind == (int)ApplicationConfig.ContentsType.DRIVEBOARD)
+					else if (contentsList.Kind == ContentsList.KIND_JPG && kind == ContentsList.KIND_WMV)
 					{
 						Dispatcher.BeginInvoke((Action)(() =>
 						{
@@ -1231,7 +1231,7 @@ namespace FTPContentDistributor
 
 						// In Drive mode the imported files must all share the first file's
 						// extension, and mp4 never counts, so one mp4 rejects the import.
-						if(ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Drive)
+						if(ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Colorado2)
 						{
 							string checkext = string.Empty;
 
@@ -1410,7 +1410,7 @@ namespace FTPContentDistributor
 				{
 					if (contentsList.Id.Equals(reservedatalist[i].ContentsListId))
 					{
-						if (reservedatalist[i].VersionType.Equals((int)ReserveData.ContentsVersionType.US))
+						if (reservedatalist[i].VersionType.Equals((int)DeliverPanelVersionType.SDF))
 						{
 							if(contentsList.filePathList.Count>0)
 							{
@@ -1457,11 +1457,11 @@ namespace FTPContentDistributor
 			}
 			else
 			{
-				if (contentsList.Kind == (int)ApplicationConfig.ContentsType.DRIVEBOARD)
+				if (contentsList.Kind == ContentsList.KIND_WMV)
 				{
 					openFileDialog.Filter = Properties.Resources.FILE_DIALOG_WMV_FILTER;
 				}
-				else if (contentsList.Kind == (int)ApplicationConfig.ContentsType.ASF)
+				else if (contentsList.Kind == ContentsList.KIND_JPG)
 				{
 					openFileDialog.Filter = Properties.Resources.FILE_DIALOG_JPEG_FILTER;
 				}
@@ -3593,7 +3593,7 @@ namespace FTPContentDistributor
 		{
 			SolidColorBrush tabBrush = new SolidColorBrush();
 
-			if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Drive)
+			if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Colorado2)
 			{
 				string tabStylePath = "../ResourceDictionary/TabStyle.xaml";
 				string imagesPath = "../ResourceDictionary/Images.xaml";

@@ -86,13 +86,13 @@ namespace FTPContentDistributor.Control
         public bool CreateContentsList(string title)
         {
             ContentsList contentsList;
-            if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Light)
+            if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Colorado2)
             {
-                contentsList = new ContentsList(this.Ew, title, (int)ContentsList.KindType.None, this.contentsLists.Count + 1, new List<string>());
+                contentsList = new ContentsList(this.Ew, title, ContentsList.KIND_TBD, this.contentsLists.Count + 1, new List<string>());
             }
             else
             {
-                contentsList = new ContentsList(this.Ew, title, (int)ContentsList.KindType.All, this.contentsLists.Count + 1, new List<string>());
+                contentsList = new ContentsList(this.Ew, title, ContentsList.KIND_ALL, this.contentsLists.Count + 1, new List<string>());
             }
             this.contentsLists.Add(contentsList);
 
@@ -316,11 +316,11 @@ namespace FTPContentDistributor.Control
 
             // コンテンツの種類設定
             List<string> contentsOriginalFileNames = new List<string>();
-            int kind = (int)ContentsList.KindType.None;
+            int kind = ContentsList.KIND_TBD;
             foreach (string fileName in xml.FileNameList)
             {
                 contentsOriginalFileNames.Add(Path.Combine(importFolder, fileName));
-                if (kind == (int)ContentsList.KindType.None)
+                if (kind == ContentsList.KIND_TBD)
                     kind = FileUtility.GetKind(fileName);
             }
 

@@ -74,7 +74,7 @@ namespace FTPContentDistributor.Control
                         IQueryable<ContentsList> iq = null;
 
                         // Both modes read lists in ascending Name order.
-                        if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Primitive)
+                        if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Colorado2)
                         {
                             //シンプルモードならNameで昇順する
                             iq = from x in table orderby x.Name ascending select x;
@@ -88,7 +88,7 @@ namespace FTPContentDistributor.Control
                         foreach (ContentsList list in iq)
                         {
 
-                            if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Primitive)
+                            if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Colorado2)
                             {
                                 int imgNum = 0;
                                 int videoNum = 0;
@@ -153,7 +153,7 @@ namespace FTPContentDistributor.Control
                             }
                         }
 
-                        if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Primitive)
+                        if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Colorado2)
                         {
                             //つねに一つはレコードがあるようにする。
                             if (result.Count == 0)

@@ -89,7 +89,7 @@ namespace FTPContentDistributor.Control
 
                         foreach (var r in q)
                         {
-                            if (ApplicationConfig.CurrentModeType == AppMode.TYPE_DIRECT)
+                            if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Colorado2)
                             {
                                 if (r.VersionType == 1)
                                 {

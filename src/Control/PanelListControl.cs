@@ -168,7 +168,7 @@ namespace FTPContentDistributor.Control
                 return;
             }
             // 今の端末情報をクリアする
-            if (DeliverPanelManager.GetInstance().Delete())
+            if (DeliverPanelManager.GetInstance().Delete(null))
             {
                 // 予約に登録している端末をクリアする
                 if (ReserveListManager.GetInstance().ClearAllPanal())

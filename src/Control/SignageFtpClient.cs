@@ -10,12 +10,12 @@ using System.Windows.Media.Animation;
 using FTPContentDistributor.Libs;
 using FTPContentDistributor.Log;
 using FTPContentDistributor.Model;
-using FTPContentDistributor.Model.ReserveData;
+using static FTPContentDistributor.Model.ReserveData;
 using FTPContentDistributor.MyException;
 using FTPContentDistributor.Properties;
 using FTPContentDistributor.Util;
 using FTPContentDistributor.View;
-using FTPContentDistributor.View.MessageWindow;
+using static FTPContentDistributor.View.MessageWindow;
 
 namespace FTPContentDistributor.Control
 {

@@ -19,13 +19,13 @@ namespace FTPContentDistributor.Model
         /// </summary>
         public ContentsExternalFile(string name, List<string> fileList)
         {
-            if (ApplicationConfig.CurrentModeType == ApplicationConfig.OperationalMode.ModeMultiContents)
+            if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Topaz)
             {
-                this.VersionType = Constants.VersionTypeID.MultiContets;
+                this.VersionType = (int)DeliverPanelVersionType.SDFv2;
             }
             else
             {
-                this.VersionType = Constants.VersionTypeID.SingleContets;
+                this.VersionType = (int)DeliverPanelVersionType.SDF;
             }
             this.Name = name;
             this.FileNameList = new List<string>();

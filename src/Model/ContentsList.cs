@@ -200,5 +200,9 @@ namespace FTPContentDistributor.Model
         public const int KIND_JPG = 1;
         public const int KIND_WMV = 2;
         public const int KIND_MP4 = 3;
+        /// <summary>
+        /// A Topaz list, which takes files of every kind.
+        /// </summary>
+        public const int KIND_ALL = 4;
     }
 }

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Threading;
 using FTPContentDistributor.Control;
+using FTPContentDistributor.Control.SignageModels;
 using FTPContentDistributor.Log;
 using FTPContentDistributor.MyException;
 using FTPContentDistributor.Properties;
@@ -639,7 +640,7 @@ namespace FTPContentDistributor.Model
                                             // In the shown code SignagePreControl always returns
                                             // true. Autoplay is therefore always sent: ON for
                                             // picture lists and OFF for every other kind.
-                                            telnet.SetAutoplayMode((contentsData.Kind == (int)ContentsList.ContentsList_Kind.Picture) ? ((int)SignageTelnetClient.AutoPlayMode.ON).ToString() : ((int)SignageTelnetClient.AutoPlayMode.OFF).ToString());
+                                            telnet.SetAutoplayMode((contentsData.Kind == ContentsList.KIND_JPG) ? Base.ATPL_JPG : Base.ATPL_WMV);
                                         }
                                         // The reset runs even when the autoplay command was not
                                         // sent. Any exception here leaves dirReflected false, so
@@ -745,10 +746,10 @@ namespace FTPContentDistributor.Model
                             deliverPanelData.FtpUserName,
                             deliverPanelData.FtpPassword,deliverPanelData.FtpPort))
 						{
-							// This Login call has no cancellation token, and the later Telnet
+							// This Login call takes CancellationToken.None, and the later Telnet
 							// session uses CancellationToken.None. A cancelled delivery still
 							// deletes the temporary folder and restores the panel state.
-							if (ftp.Login(ApplicationConfig.RetryCount, ApplicationConfig.RetryDelayMs))
+							if (ftp.Login(ApplicationConfig.RetryCount, ApplicationConfig.RetryDelayMs, CancellationToken.None))
 							{
 								ftp.DeleteTemporaryFolder(false);
 							}
@@ -1292,11 +1293,11 @@ namespace FTPContentDistributor.Model
             bool result = true;
 
             //電源状態確認
-            if (!string.IsNullOrEmpty(power) && power == ((int)SignageTelnetClient.PowerMode.ON).ToString() &&
-                inputMode == ((int)SignageTelnetClient.InputMode.ePC).ToString() &&
+            if (!string.IsNullOrEmpty(power) && power == Base.PowerStateActive &&
+                inputMode == Base.InputUsbMode &&
                 bSendPOWR(MachieName))
             {
-                telnet.SetPowerState(((int)SignageTelnetClient.PowerMode.OFF).ToString());
+                telnet.SetPowerState(Base.PowerStateStandby);
             }
 
             //配信先変更制御
@@ -1327,16 +1328,16 @@ namespace FTPContentDistributor.Model
 
             // Only the two recorded states ON and STANDBY are restored. Any other or empty value
             // leaves power and input as they are.
-            if (!string.IsNullOrEmpty(originalPowerState) && originalPowerState == ((int)SignageTelnetClient.PowerMode.ON).ToString())
+            if (!string.IsNullOrEmpty(originalPowerState) && originalPowerState == Base.PowerStateActive)
             {
-                if (originalInputMode == ((int)SignageTelnetClient.InputMode.ePC).ToString())
+                if (originalInputMode == Base.InputUsbMode)
                 {
                     // With ePC input the panel is treated as ON. Power is switched back on only
                     // for models that accept power commands.
-                    originalAssumePowerState = ((int)SignageTelnetClient.PowerMode.ON).ToString(); // ePCの場合はスタンバイでONのため、配信ファイルのONの場合は元のON状態にする
+                    originalAssumePowerState = Base.PowerStateActive; // ePCの場合はスタンバイでONのため、配信ファイルのONの場合は元のON状態にする
                     if (bSendPOWR(MachieName))
                     {
-						result = telnet.SetPowerState(((int)SignageTelnetClient.PowerMode.ON).ToString());
+						result = telnet.SetPowerState(Base.PowerStateActive);
                     }
                 }
                 // 入力 = ePC　配信前入力モードを取得し、その後入力切り変えて配信する関係上、入力待機中になる場合がある。
@@ -1347,14 +1348,14 @@ namespace FTPContentDistributor.Model
                     result = telnet.SetInputMode(originalInputMode);
                 }
             }
-            else if (!string.IsNullOrEmpty(originalPowerState) && originalPowerState == ((int)SignageTelnetClient.PowerMode.STANDBY).ToString())
+            else if (!string.IsNullOrEmpty(originalPowerState) && originalPowerState == Base.PowerStateWaiting)
             {
                 // A panel that was in standby is expected to end up OFF, and an OFF command is
                 // sent where the model allows it.
-                originalAssumePowerState = ((int)SignageTelnetClient.PowerMode.OFF).ToString(); // リモートから配信設定で受けたスタンバイ設定は、RS232Cで入れたら消えた。OFFからON指示で電源入力待機になるので、ONの場合はONのまま、OFFは無電源にしていると、配信ファイルの反映反映が出来ないので
+                originalAssumePowerState = Base.PowerStateStandby; // リモートから配信設定で受けたスタンバイ設定は、RS232Cで入れたら消えた。OFFからON指示で電源入力待機になるので、ONの場合はONのまま、OFFは無電源にしていると、配信ファイルの反映反映が出来ないので
                 if (bSendPOWR(MachieName))
                 {
-					result = telnet.SetPowerState(((int)SignageTelnetClient.PowerMode.OFF).ToString());
+					result = telnet.SetPowerState(Base.PowerStateStandby);
                 }
             }
 

@@ -209,7 +209,7 @@ namespace FTPContentDistributor.Model
             FtpPort = ftpPort;
             CheckState = checkBoxState;
 
-            if (ApplicationConfig.CurrentModeType == UpdateModeType.UpDateResource)
+            if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Colorado2)
             {
                 VersionType = (int)DeliverPanelVersionType.SDF;
             }
@@ -235,7 +235,7 @@ namespace FTPContentDistributor.Model
             FtpPort = data.FtpPort;
             CheckState = data.CheckState;
 
-            if (ApplicationConfig.CurrentModeType == UpdateModeType.UpDateResource)
+            if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Colorado2)
             {
                 VersionType = (int)DeliverPanelVersionType.SDF;
             }
@@ -280,5 +280,15 @@ namespace FTPContentDistributor.Model
         }
 
         #endregion
+    }
+
+    /// <summary>
+    /// The version value of panels, reserves and export files: SDF is the Colorado2 generation,
+    /// SDFv2 Topaz.
+    /// </summary>
+    public enum DeliverPanelVersionType
+    {
+        SDF = 1,
+        SDFv2 = 2,
     }
 }

@@ -117,9 +117,9 @@ namespace FTPContentDistributor.Model
             FtpPort = data.FtpPort;
             CheckState = data.CheckState;
             
-            if (ApplicationConfig.CurrentModeType == InstallModeType.FHD_4K)
+            if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Colorado2)
             {
-                if (data.VersionType == (int)Model.VersionType.FHD)
+                if (data.VersionType == (int)DeliverPanelVersionType.SDF)
                 {
                     IsEnabled = true;
                 }
@@ -130,7 +130,7 @@ namespace FTPContentDistributor.Model
             }
             else
             {
-                if (data.VersionType == (int)Model.VersionType.Topaz)
+                if (data.VersionType == (int)DeliverPanelVersionType.SDFv2)
                 {
                     IsEnabled = true;
                 }

@@ -744,13 +744,13 @@ namespace FTPContentDistributor.Model
             this.ContentsListId = contentsListId;
             // VersionType follows the application's current mode, not the source data. A reserve
             // built or copied in advertising mode always gets NEOBoard, otherwise NEOSign.
-            if ((int)ApplicationConfig.CurrentModeType == (int)Mode.ModeType.ADVERTISING)
+            if ((int)ApplicationConfig.CurrentModeType == (int)ApplicationConfig.ModeType.Colorado2)
             {
-                this.VersionType = (int)PanelInfo.ProductType.NEOBoard;
+                this.VersionType = (int)DeliverPanelVersionType.SDF;
             }
             else
             {
-                this.VersionType = (int)PanelInfo.ProductType.NEOSign;
+                this.VersionType = (int)DeliverPanelVersionType.SDFv2;
             }
             // Copies the given ids into a new collection, so this instance never shares its list
             // with the caller. Clone depends on this for its copy. A null panelIds throws
@@ -866,13 +866,13 @@ namespace FTPContentDistributor.Model
             this.No = data.No;
             // As in the constructor, VersionType is taken from the current mode, and
             // data.VersionType is ignored.
-            if ((int)ApplicationConfig.CurrentModeType == (int)Mode.ModeType.ADVERTISING)
+            if ((int)ApplicationConfig.CurrentModeType == (int)ApplicationConfig.ModeType.Colorado2)
             {
-                this.VersionType = (int)PanelInfo.ProductType.NEOBoard;
+                this.VersionType = (int)DeliverPanelVersionType.SDF;
             }
             else
             {
-                this.VersionType = (int)PanelInfo.ProductType.NEOSign;
+                this.VersionType = (int)DeliverPanelVersionType.SDFv2;
             }
             this.ContentsListId = data.ContentsListId;
             this.Sunday = data.Sunday;

@@ -173,35 +173,35 @@ namespace FTPContentDistributor.Util
                 // Extensions are compared lower-cased, so ".JPG" counts as JPEG. Outside FHD_4K
                 // mode every file is UpgradeFile whatever its extension. Unmatched extensions and
                 // exceptions give Other.
-                if (ApplicationConfig.CurrentModeType == InstallModeType.FHD_4K)
+                if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Colorado2)
                 {
                     if (Path.GetExtension(filepath).ToLower().Equals(".jpg")
                         || Path.GetExtension(filepath).ToLower().Equals(".jpeg"))
                     {
-                        return (int)FileType.JPEG;
+                        return ContentsList.KIND_JPG;
                     }
                     else if (Path.GetExtension(filepath).ToLower().Equals(".wmv"))
                     {
-                        return (int)FileType.WMV;
+                        return ContentsList.KIND_WMV;
                     }
                     else if (Path.GetExtension(filepath).ToLower().Equals(".mp4"))
                     {
-                        return (int)FileType.MP4;
+                        return ContentsList.KIND_MP4;
                     }
                 }
                 else
                 {
                     //Topaz
-                    return (int)FileType.UpgradeFile;
+                    return ContentsList.KIND_ALL;
                 }
             }
             catch (Exception ex)
             {
                 DeveloperLogger.ErrorException("File kind check error.", ex);
-                return (int)FileType.Other;
+                return ContentsList.KIND_ERR;
             }
 
-            return (int)FileType.Other;
+            return ContentsList.KIND_ERR;
         }
 
         //ファイルのサイズ

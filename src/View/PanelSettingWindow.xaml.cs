@@ -96,7 +96,7 @@ namespace FTPContentDistributor.View
                 }
             }
 
-            if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Standard)
+            if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Colorado2)
             {
                 FtpProt.IsEnabled = false;
                 // Standard mode always forces port 21 and locks the port box, overriding any saved

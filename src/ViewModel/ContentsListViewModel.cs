@@ -31,7 +31,7 @@ namespace FTPContentDistributor.ViewModel
             KindImageSource = image;
             // The mode is read once, here, so the icon shows only in the default mode, and a later
             // mode change leaves this row's visibility as it was.
-            if (Util.ApplicationConfig.CurrentModeType == Util.ApplicationConfig.ApplicationModeType.None)
+            if (Util.ApplicationConfig.CurrentModeType == Util.ApplicationConfig.ModeType.Colorado2)
             {
                 KindIamgeVis = Visibility.Visible;
             }

@@ -1,0 +1,42 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Linq.Mapping;
+using System.Data.SQLite;
+using System.Linq;
+using System.Reflection;
+
+namespace FTPContentDistributor.Util
+{
+    public static class LinqUtility
+    {
+        /// <summary>
+        /// Creates the table of a [Table] class with a column for each [Column] member. The table
+        /// name defaults to the [Table] name; the column named by autoIncrement numbers itself.
+        /// An existing table makes the command fail.
+        /// </summary>
+        public static void CreateTable(SQLiteCommand command, Type dataType, string tableName, string autoIncrement)
+        {
+            TableAttribute table = (TableAttribute)dataType.GetCustomAttribute(typeof(TableAttribute));
+            List<string> columns = new List<string>();
+            foreach (MemberInfo member in dataType.GetMembers(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+            {
+                ColumnAttribute column = (ColumnAttribute)member.GetCustomAttribute(typeof(ColumnAttribute));
+                if (column == null)
+                {
+                    continue;
+                }
+                string name = column.Name ?? member.Name;
+                if (name == autoIncrement)
+                {
+                    columns.Add(name + " INTEGER PRIMARY KEY AUTOINCREMENT");
+                }
+                else
+                {
+                    columns.Add(string.Format("{0} {1}{2}", name, column.DbType.Trim(), column.IsPrimaryKey ? " PRIMARY KEY" : string.Empty));
+                }
+            }
+            command.CommandText = string.Format("CREATE TABLE {0} ({1})", tableName ?? table.Name, string.Join(", ", columns));
+            command.ExecuteNonQuery();
+        }
+    }
+}
