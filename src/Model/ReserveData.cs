@@ -683,6 +683,27 @@ namespace FTPContentDistributor.Model
         #endregion
 
         /// <summary>
+        /// The values of IsEnabled, as ReserveListManager sets them.
+        /// </summary>
+        public enum IsCheckType
+        {
+            /// <summary>
+            /// A stored reserve of the current mode: it can be checked and fires in reserve mode.
+            /// </summary>
+            Enable = 1,
+
+            /// <summary>
+            /// A stored reserve of the other mode.
+            /// </summary>
+            DeliverComplete = 2,
+
+            /// <summary>
+            /// An empty slot, with no Id.
+            /// </summary>
+            ReserveComplete = 3
+        }
+
+        /// <summary>
         /// プロパティ変更通知ハンドラ
         /// </summary>
         private PropertyChangedEventHandler propertyChangedHandler;

@@ -11,7 +11,8 @@ namespace FTPContentDistributor.Util
     {
         /// <summary>
         /// Creates the table of a [Table] class with a column for each [Column] member. The table
-        /// name defaults to the [Table] name; the column named by autoIncrement numbers itself.
+        /// name defaults to the [Table] name; an INT primary key numbers itself, and the column named
+        /// by autoIncrement never takes a number again once it was used.
         /// An existing table makes the command fail.
         /// </summary>
         public static void CreateTable(SQLiteCommand command, Type dataType, string tableName, string autoIncrement)
@@ -26,14 +27,13 @@ namespace FTPContentDistributor.Util
                     continue;
                 }
                 string name = column.Name ?? member.Name;
-                if (name == autoIncrement)
+                string type = column.DbType.Trim();
+                if (column.IsPrimaryKey && type == "INT")
                 {
-                    columns.Add(name + " INTEGER PRIMARY KEY AUTOINCREMENT");
+                    // Only an INTEGER PRIMARY KEY numbers itself when a row is inserted without it.
+                    type = "INTEGER";
                 }
-                else
-                {
-                    columns.Add(string.Format("{0} {1}{2}", name, column.DbType.Trim(), column.IsPrimaryKey ? " PRIMARY KEY" : string.Empty));
-                }
+                columns.Add(string.Format("{0} {1}{2}{3}", name, type, column.IsPrimaryKey ? " PRIMARY KEY" : string.Empty, name == autoIncrement ? " AUTOINCREMENT" : string.Empty));
             }
             command.CommandText = string.Format("CREATE TABLE {0} ({1})", tableName ?? table.Name, string.Join(", ", columns));
             command.ExecuteNonQuery();

@@ -1,0 +1,128 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using FTPContentDistributor.Control;
+using FTPContentDistributor.Control.SignageModels;
+using FTPContentDistributor.Libs;
+using FTPContentDistributor.MyException;
+using FTPContentDistributor.Util;
+using Xunit;
+
+namespace FTPContentDistributor.Tests
+{
+    public sealed class PanelsFixture : IDisposable
+    {
+        public readonly PanelStandIn Topaz = new PanelStandIn("127.0.0.2", "PN-B401");
+        public readonly PanelStandIn Colorado2 = new PanelStandIn("127.0.0.3", "PN-Y436P");
+        public readonly PanelStandIn Unknown = new PanelStandIn("127.0.0.4", "PN-X999");
+        public readonly PanelStandIn Waiting = new PanelStandIn("127.0.0.5", "PN-M501", 21, "--wait 2");
+
+        public PanelsFixture()
+        {
+            ApplicationConfig.XmlVersion();
+        }
+
+        public void Dispose()
+        {
+            Topaz.Dispose();
+            Colorado2.Dispose();
+            Unknown.Dispose();
+            Waiting.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// SignageTelnetClient, the model handlers and the FTP client against the stand-in display.
+    /// </summary>
+    public class PanelTests : IClassFixture<PanelsFixture>
+    {
+        private readonly PanelsFixture panels;
+
+        public PanelTests(PanelsFixture panels)
+        {
+            this.panels = panels;
+        }
+
+        private static SignageTelnetClient Connect(PanelStandIn panel, string model = null, string password = PanelStandIn.Password)
+        {
+            return new SignageTelnetClient(model, panel.Host, PanelStandIn.User, password, CancellationToken.None, 1, 100);
+        }
+
+        [Fact]
+        public void ClientWithNoModelAsksTheDisplayAndPicksItsHandler()
+        {
+            using (SignageTelnetClient telnet = Connect(panels.Topaz))
+            {
+                Assert.Equal("PN-B401", telnet.ConnectModel);
+                Assert.Equal(Base.FtpOn, telnet.GetFtpOnOff());
+            }
+        }
+
+        [Fact]
+        public void DisplayNotOnTheModelListIsRefused()
+        {
+            Assert.Throws<PanelException>(() => Connect(panels.Unknown));
+        }
+
+        [Fact]
+        public void WrongPasswordIsAnAuthenticationError()
+        {
+            Assert.Throws<AuthException>(() => Connect(panels.Topaz, "PN-B401", "wrong"));
+        }
+
+        [Fact]
+        public void WaitRepliesAreReadPast()
+        {
+            using (SignageTelnetClient telnet = Connect(panels.Waiting))
+            {
+                Assert.Equal("PN-M501", telnet.ConnectModel);
+                Assert.Equal(Base.PowerStateActive, telnet.GetPowerState());
+            }
+        }
+
+        [Theory]
+        [InlineData("topaz")]
+        [InlineData("colorado2")]
+        public void SetCommandsChangeTheDisplayAndGetCommandsReadIt(string which)
+        {
+            PanelStandIn panel = which == "topaz" ? panels.Topaz : panels.Colorado2;
+            using (SignageTelnetClient telnet = Connect(panel))
+            {
+                telnet.SetDate(DateTime.Now);
+                Assert.True(telnet.SetPowerState(Base.PowerStateStandby));
+                Assert.Equal(Base.PowerStateStandby, telnet.GetPowerState());
+                Assert.True(telnet.SetPowerState(Base.PowerStateActive));
+                Assert.True(telnet.SetInputMode(Base.InputUsbMode));
+                Assert.Equal(Base.InputUsbMode, telnet.GetInputMode());
+                Assert.Equal(Base.FtpOn, telnet.GetFtpOnOff());
+                Assert.Equal(Base.MediaTypeUsb, telnet.CheckMediaType());
+            }
+        }
+
+        [Fact]
+        public void FtpClientUploadsListsRenamesAndDeletes()
+        {
+            string source = Path.GetTempFileName();
+            File.WriteAllText(source, "content");
+            var ftp = new FtpClient("ftp://" + panels.Colorado2.Host + "/", PanelStandIn.User, PanelStandIn.Password);
+
+            Assert.True(ftp.Login());
+            Assert.Equal(FtpStatusCode.ClosingData, ftp.UploadFile(source, "001.jpg", CancellationToken.None));
+            Assert.Contains("001.jpg", ftp.ListDirectory());
+            ftp.Rename("001.jpg", "002.jpg");
+            Assert.Equal("content", File.ReadAllText(Path.Combine(panels.Colorado2.FtpFolder, "002.jpg")));
+            ftp.DeleteFile("002.jpg");
+            Assert.DoesNotContain("002.jpg", ftp.ListDirectory().Select(Path.GetFileName));
+        }
+
+        [Fact]
+        public void FtpLoginWithAWrongPasswordFails()
+        {
+            var ftp = new FtpClient("ftp://" + panels.Colorado2.Host + "/", PanelStandIn.User, "wrong");
+
+            Assert.False(ftp.Login());
+        }
+    }
+}
