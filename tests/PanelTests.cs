@@ -97,7 +97,7 @@ namespace FTPContentDistributor.Tests
                 Assert.True(telnet.SetInputMode(Base.InputUsbMode));
                 Assert.Equal(Base.InputUsbMode, telnet.GetInputMode());
                 Assert.Equal(Base.FtpOn, telnet.GetFtpOnOff());
-                Assert.Equal(Base.MediaTypeUsb, telnet.CheckMediaType());
+                Assert.Equal("[USB]", telnet.CheckMediaType());
             }
         }
 
@@ -122,7 +122,7 @@ namespace FTPContentDistributor.Tests
         {
             var ftp = new FtpClient("ftp://" + panels.Colorado2.Host + "/", PanelStandIn.User, "wrong");
 
-            Assert.False(ftp.Login());
+            Assert.Throws<WebException>(() => ftp.Login());
         }
     }
 }

@@ -18,6 +18,7 @@ namespace FTPContentDistributor.Tests
 
             Assert.True(DatabaseUtility.UpgradeDatabase());
             Assert.True(DatabaseUtility.CheckDatabase());
+            DeliverLogger.GetInstance().DeleteOldLog();
 
             Assert.Equal(5L, TestDatabase.Scalar("PRAGMA user_version"));
             Assert.True(TestDatabase.HasColumn("SETTING_TABLE", "WINDOW_RESIZE"));
