@@ -149,18 +149,18 @@ namespace FTPContentDistributor.View
                 bool isChecked = reserveData.PanelIds.Contains(p.Id.Value);
                 string resultStr = string.Empty;
                 bool isEnabled = false;
-                // A panel can only be selected when its VersionType matches the current mode: 1 in
-                // Topaz mode, 2 otherwise.
+                // A panel can only be selected when its VersionType matches the current mode: 2 in
+                // Topaz mode, 1 otherwise.
                 if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Topaz)
                 {
-                    if (p.VersionType == 1)
+                    if (p.VersionType == 2)
                         isEnabled = true;
                     else
                         isEnabled = false;
                 }
                 else
                 {
-                    if (p.VersionType == 2)
+                    if (p.VersionType == 1)
                         isEnabled = true;
                     else
                         isEnabled = false;

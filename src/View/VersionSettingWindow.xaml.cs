@@ -82,6 +82,8 @@ namespace FTPContentDistributor.View
                 MainWindow mainWindow = new MainWindow();
                 mainWindow.SetSize(widthWindow, heightWindow);
                 mainWindow.Show();
+                // The main window takes over as the application's window before this one closes.
+                Application.Current.MainWindow = mainWindow;
 
                 this.Close();
             }
