@@ -258,8 +258,8 @@ namespace FTPContentDistributor.Control
 		}
 
 		/// <summary>
-		/// SingleOrDefault throws when several rows share the ContentsListId. That, like any
-		/// database error, is logged and reported as false.
+		/// True when at least one reserve uses the content list. A database error is logged and
+		/// reported as false.
 		/// </summary>
 		public bool IsReserved(int? contentsListId)
 		{
@@ -272,7 +272,7 @@ namespace FTPContentDistributor.Control
 					{
 						DataContext dc = new DataContext(con);
 						var table = dc.GetTable<ReserveData>();
-						data = table.SingleOrDefault(x => x.ContentsListId == contentsListId);
+						data = table.Where(x => x.ContentsListId == contentsListId).AsEnumerable().FirstOrDefault();
 					}
 				}
 				catch (Exception e)
