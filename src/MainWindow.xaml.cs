@@ -849,7 +849,7 @@ namespace FTPContentDistributor
 					}
 
 					int kind2 = FileUtility.GetKind(file);
-					// In Drive mode every file must be DRIVEBOARD or ASF and all of one kind; a
+					// In Colorado2 mode every file must be wmv or jpg and all of one kind; a
 					// mix, or any other kind, sets kind to -1 and stops the loop.
 					if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Colorado2)
 					{
@@ -946,8 +946,8 @@ namespace FTPContentDistributor
 
 				}
 
-				// The list takes the kind of the new files; for example adding DRIVEBOARD files to
-				// an empty list of kind 0 makes it a DRIVEBOARD list.
+				// The list takes the kind of the new files; for example adding wmv files to
+				// an empty list of kind 0 makes it a wmv list.
 				contentsList.Kind = kind;
 				ContentAll ca = new ContentAll();
 				ca.contentsLists = contentsList;
@@ -1229,7 +1229,7 @@ namespace FTPContentDistributor
 					{
 						ContentsExternalFile contentsExternalFile = SerializeUtility.LoadFromXML(Path.Combine(commonResult.Message, Path.GetFileName(ApplicationConfig.ContentsImportListXmlFile)), typeof(ContentsExternalFile)) as ContentsExternalFile;
 
-						// In Drive mode the imported files must all share the first file's
+						// In Colorado2 mode the imported files must all share the first file's
 						// extension, and mp4 never counts, so one mp4 rejects the import.
 						if(ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Colorado2)
 						{

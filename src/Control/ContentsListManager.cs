@@ -391,7 +391,7 @@ namespace FTPContentDistributor.Control
             }
             //コンテンツ名リストを作る
             List<string> names = new List<string>();
-            // Disabled lists are included, so their names are also avoided. In simple mode this
+            // Disabled lists are included, so their names are also avoided. In Colorado2 mode this
             // read can insert the default list when the table is empty. On a read error the name
             // list is empty.
             foreach (ContentsList contentsList in GetAllList())

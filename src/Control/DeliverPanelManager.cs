@@ -67,7 +67,7 @@ namespace FTPContentDistributor.Control
         }
         /// <summary>
         /// Panels matching the current mode come first, then the rest. Within each group the order
-        /// stays VersionType, then Id. In direct mode the preferred VersionType is 1, in any other
+        /// stays VersionType, then Id. In Colorado2 mode the preferred VersionType is 1, in any other
         /// mode it is 2.
         /// </summary>
         public List<DeliverPanelData> GetAllList(bool throwException = false)

@@ -99,8 +99,8 @@ namespace FTPContentDistributor.Model
         }
 
         /// <summary>
-        /// IsEnabled depends on the install mode: in FHD_4K mode only FHD panels are enabled,
-        /// otherwise only Topaz panels. CheckConnectionResult and IsChecked are not taken from
+        /// IsEnabled depends on the install mode: in Colorado2 mode only SDF panels are enabled,
+        /// otherwise only Topaz (SDFv2) panels. CheckConnectionResult and IsChecked are not taken from
         /// data.
         /// </summary>
         public DisplayPanelData(DeliverPanelData data)

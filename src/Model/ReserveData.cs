@@ -764,7 +764,7 @@ namespace FTPContentDistributor.Model
             this.No = no;
             this.ContentsListId = contentsListId;
             // VersionType follows the application's current mode, not the source data. A reserve
-            // built or copied in advertising mode always gets NEOBoard, otherwise NEOSign.
+            // built or copied in Colorado2 mode always gets SDF, otherwise SDFv2.
             if ((int)ApplicationConfig.CurrentModeType == (int)ApplicationConfig.ModeType.Colorado2)
             {
                 this.VersionType = (int)DeliverPanelVersionType.SDF;

@@ -170,9 +170,9 @@ namespace FTPContentDistributor.Util
         {
             try
             {
-                // Extensions are compared lower-cased, so ".JPG" counts as JPEG. Outside FHD_4K
-                // mode every file is UpgradeFile whatever its extension. Unmatched extensions and
-                // exceptions give Other.
+                // Extensions are compared lower-cased, so ".JPG" counts as JPEG. Outside Colorado2
+                // mode every file is KIND_ALL whatever its extension. Unmatched extensions and
+                // exceptions give KIND_ERR.
                 if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Colorado2)
                 {
                     if (Path.GetExtension(filepath).ToLower().Equals(".jpg")
