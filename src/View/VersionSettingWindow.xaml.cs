@@ -56,12 +56,14 @@ namespace FTPContentDistributor.View
             if (ComboBox_PowerControl_Version.SelectedValue.ToString().Equals(ApplicationConfig.ModelTopaz))
             {
                 ApplicationConfig.CurrentModeType = ApplicationConfig.ModeType.Topaz;
+                DeliverSettingDialog.FileNameUri = "AutoPlay";
                 mode = 2;
                 settingState = true;
             }
             else if (ComboBox_PowerControl_Version.SelectedValue.ToString().Equals(ApplicationConfig.ModelColorado2))
             {
                 ApplicationConfig.CurrentModeType = ApplicationConfig.ModeType.Colorado2;
+                DeliverSettingDialog.FileNameUri = "autoplay";
                 mode = 1;
                 settingState = true;
             }
