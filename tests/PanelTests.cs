@@ -6,6 +6,7 @@ using System.Threading;
 using FTPContentDistributor.Control;
 using FTPContentDistributor.Control.SignageModels;
 using FTPContentDistributor.Libs;
+using FTPContentDistributor.Model;
 using FTPContentDistributor.MyException;
 using FTPContentDistributor.Util;
 using Xunit;
@@ -47,7 +48,8 @@ namespace FTPContentDistributor.Tests
 
         private static SignageTelnetClient Connect(PanelStandIn panel, string model = null, string password = PanelStandIn.Password)
         {
-            return new SignageTelnetClient(model, panel.Host, PanelStandIn.User, password, CancellationToken.None, 1, 100);
+            // The telnet user of a panel registered in the program.
+            return new SignageTelnetClient(model, panel.Host, new DeliverPanelData().TelnetUserName, password, CancellationToken.None, 1, 100);
         }
 
         [Fact]

@@ -177,9 +177,9 @@ def main():
     p.add_argument("--ftp-port", type=int, default=21,
                    help="FTP port (default 21: outside Topaz mode the program ignores the panel's FTP port)")
     p.add_argument("--ftp-dir", required=True, help="folder served as the FTP root (created if missing)")
-    p.add_argument("--user", required=True, help="FTP user, also the telnet user unless --telnet-user")
+    p.add_argument("--user", required=True, help="FTP user")
     p.add_argument("--password", required=True, help="FTP password, also the telnet password unless --telnet-password")
-    p.add_argument("--telnet-user", help="telnet login user (default: --user)")
+    p.add_argument("--telnet-user", default="", help="telnet login user (default: the empty user the program sends)")
     p.add_argument("--telnet-password", help="telnet login password (default: --password)")
     p.add_argument("--model", required=True, help="model name answered to INF1???? (e.g. PN-B401)")
     p.add_argument("--firmware", required=True, help="firmware answered to FMVR????")
@@ -192,7 +192,6 @@ def main():
                    help="start value of a telnet value, e.g. FCHE=0, FCON=2, AMDT=1, MPFG=0 (repeatable)")
     p.add_argument("--verbose", action="store_true", help="log sessions and commands to stderr")
     args = p.parse_args()
-    args.telnet_user = args.user if args.telnet_user is None else args.telnet_user
     args.telnet_password = args.password if args.telnet_password is None else args.telnet_password
 
     logging.basicConfig(level=logging.INFO if args.verbose else logging.WARNING, stream=sys.stderr,
