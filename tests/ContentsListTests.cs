@@ -45,6 +45,37 @@ namespace FTPContentDistributor.Tests
         }
 
         [Fact]
+        public void ListsSavedTogetherGetTheirOwnNewIds()
+        {
+            // What the Contents tab does after the lists are reordered: all lists saved at once.
+            TestDatabase.Fresh();
+            List<ContentsList> lists = ContentsListManager.GetInstance().GetAllList();
+            lists.Add(new ContentsList(null, "Noon", ContentsList.KIND_TBD, 2, new List<string> { "n.jpg" }));
+            lists.Add(new ContentsList(null, "Night", ContentsList.KIND_TBD, 3, new List<string> { "x.wmv" }));
+
+            Assert.True(ContentsListManager.GetInstance().Update(lists));
+
+            Assert.Equal(3, lists.Select(l => l.Id).Distinct().Count());
+            Assert.Equal("Noon", ContentsListManager.GetInstance().GetContentsList(lists[1].Id).Name);
+            Assert.Equal("Night", ContentsListManager.GetInstance().GetContentsList(lists[2].Id).Name);
+        }
+
+        [Fact]
+        public void ListEmptiedOrReplacedAndCopiedBackGetsItsFilesAgain()
+        {
+            ContentsList list = new ContentsList(null, "Morning", ContentsList.KIND_JPG, 1, new List<string> { "a.jpg", "b.jpg" });
+            string saved = list.Contents;
+
+            list.Contents = string.Empty;
+            list.Contents = saved;
+            Assert.Equal(new[] { "a.jpg", "b.jpg" }, list.filePathList);
+
+            list.Update(new List<string> { "c.jpg" });
+            list.Contents = saved;
+            Assert.Equal(new[] { "a.jpg", "b.jpg" }, list.filePathList);
+        }
+
+        [Fact]
         public void Colorado2DisablesMixedListsAfterTheUsableOnesAndGivesAllJpgListsTheJpgKind()
         {
             // Lists made in Topaz mode take any file, so they can mix stills and video.

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using FTPContentDistributor.Control;
 using FTPContentDistributor.Control.SignageModels;
@@ -117,6 +118,32 @@ namespace FTPContentDistributor.Tests
             Assert.Equal("content", File.ReadAllText(Path.Combine(panels.Colorado2.FtpFolder, "002.jpg")));
             ftp.DeleteFile("002.jpg");
             Assert.DoesNotContain("002.jpg", ftp.ListDirectory().Select(Path.GetFileName));
+
+            // A file in a folder whose name is also part of the address is deleted there.
+            ftp.MakeDirectory("ftp");
+            ftp.UploadFile(source, "ftp/003.jpg", CancellationToken.None);
+            ftp.UploadFile(source, "003.jpg", CancellationToken.None);
+            ftp.DeleteFile("ftp/003.jpg");
+            Assert.False(File.Exists(Path.Combine(panels.Colorado2.FtpFolder, "ftp", "003.jpg")));
+            Assert.True(File.Exists(Path.Combine(panels.Colorado2.FtpFolder, "003.jpg")));
+
+            // A download that cannot be written is a failure, not the server's status line.
+            Assert.ThrowsAny<IOException>(() => ftp.DownloadFile("003.jpg", Path.Combine(panels.Colorado2.FtpFolder, "missing", "003.jpg")));
+        }
+
+        [Fact]
+        public void WakeOnLanPacketIsBroadcastToTheDiscardPort()
+        {
+            using (var listener = new UdpClient(9))
+            {
+                listener.Client.ReceiveTimeout = 5000;
+
+                Assert.Equal(200, new DeliverUtil().SendWOLPacket("0011223344AA"));
+
+                IPEndPoint from = null;
+                byte[] packet = listener.Receive(ref from);
+                Assert.Equal(new byte[] { 255, 255, 255, 255, 255, 255, 0x00, 0x11, 0x22, 0x33, 0x44, 0xAA }, packet.Take(12));
+            }
         }
 
         [Fact]

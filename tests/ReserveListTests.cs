@@ -87,6 +87,20 @@ namespace FTPContentDistributor.Tests
         }
 
         [Fact]
+        public void PanelsClearedAndSetBackAreKept()
+        {
+            ReserveData data = new ReserveData();
+            data.PanelIds.Add(4);
+            data.PanelIds.Add(2);
+            string stored = data.PanelIdsData;
+
+            data.PanelIdsData = string.Empty;
+            data.PanelIdsData = stored;
+
+            Assert.Equal(new[] { 4, 2 }, data.PanelIds);
+        }
+
+        [Fact]
         public void ReservesOfTheOtherModeAreNotListed()
         {
             TestDatabase.Fresh(ApplicationConfig.ModeType.Topaz);

@@ -231,7 +231,7 @@ namespace FTPContentDistributor.Control
                     }
                 }
 
-                result = true;
+                result = !ct.IsCancellationRequested;
             }
             catch(IOException iex)
             {
@@ -317,8 +317,12 @@ namespace FTPContentDistributor.Control
             // コンテンツの種類設定
             List<string> contentsOriginalFileNames = new List<string>();
             int kind = ContentsList.KIND_TBD;
+            // A file named outside the import folder is refused, as Import refuses such entries.
+            string importRootPath = Path.GetFullPath(importFolder).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
             foreach (string fileName in xml.FileNameList)
             {
+                if (!Path.GetFullPath(Path.Combine(importFolder, fileName)).StartsWith(importRootPath, StringComparison.OrdinalIgnoreCase))
+                    throw new InvalidDataException(fileName);
                 contentsOriginalFileNames.Add(Path.Combine(importFolder, fileName));
                 if (kind == ContentsList.KIND_TBD)
                     kind = FileUtility.GetKind(fileName);

@@ -314,8 +314,9 @@ namespace FTPContentDistributor.Control
                         var context = new DataContext(connection);
                         Table<ContentsList> table = context.GetTable<ContentsList>();
 
-                        // Existing rows are found by Id and overwritten through copy. All changes
-                        // are submitted together after the loop.
+                        // Existing rows are found by Id and overwritten through copy. A new list gets
+                        // the Id after the largest stored one and is inserted at once, so the next
+                        // new list reads it.
                         foreach (ContentsList data in dataList)
                         {
                             if (data.Id.HasValue)
@@ -326,13 +327,14 @@ namespace FTPContentDistributor.Control
                             else
                             {
                                 //IDが無ければ連番の作成を依頼する。
-                                table.InsertOnSubmit(data);
                                 var result = from x in table orderby x.Id select x;
-                                int? id = result.Max(t => t.Id);
+                                int? id = (result.Max(t => t.Id) ?? 0) + 1;
                                 data.Id = id;
+                                table.InsertOnSubmit(data);
+                                context.SubmitChanges();
                             }
                         }
-                        // One submit for the whole list, so a failure here returns false for the
+                        // The copied rows are submitted here; a failure returns false for the
                         // batch.
                         context.SubmitChanges();
                     }

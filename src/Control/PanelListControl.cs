@@ -171,13 +171,18 @@ namespace FTPContentDistributor.Control
             if (DeliverPanelManager.GetInstance().Delete(null))
             {
                 // 予約に登録している端末をクリアする
-                if (ReserveListManager.GetInstance().ClearAllPanal())
+                bool cleared = ReserveListManager.GetInstance().ClearAllPanal();
+
+                // 取り込み端末をシステムに登録する
+                // They are registered even when a reserve kept its panels, since the stored
+                // terminals are already gone; that failure is raised afterwards.
+                foreach (DeliverPanelData deliverData in list)
                 {
-                    // 取り込み端末をシステムに登録する
-                    foreach (DeliverPanelData deliverData in list)
-                    {
-                        DeliverPanelManager.GetInstance().Update(deliverData);
-                    }
+                    DeliverPanelManager.GetInstance().Update(deliverData);
+                }
+                if (!cleared)
+                {
+                    throw new FileException(string.Empty);
                 }
                 
                 MainWindow.impotType = true;

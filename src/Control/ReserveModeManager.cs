@@ -91,32 +91,36 @@ namespace FTPContentDistributor.Control
 			dispatcherTimer.Start();
 
 			tokenSource = new CancellationTokenSource();
+			// Taken once, since Dispose cancels the source and then disposes it.
+			CancellationToken token = tokenSource.Token;
 			Task.Factory.StartNew(() =>
 			{
 				while (true)
 				{
-					if (tokenSource.Token.IsCancellationRequested)
+					if (token.IsCancellationRequested)
 					{
 						return;
 					}
 					if (GetQueueCount() > 0)
 					{
 						object reserveData = Dequeue();
-						// An item dequeued while nothing handles ReserveFired is dropped.
-						if (ReserveFired != null)
+						// An item dequeued while nothing handles ReserveFired is dropped. The
+						// handlers are read once, so an unsubscribe meanwhile cannot null them.
+						ReserveFiredDelegate reserveFired = ReserveFired;
+						if (reserveFired != null)
 						{
 							// Invoke blocks until the handler returns, so items reach the UI one
 							// at a time and in queue order.
 							System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
 							{
-								ReserveFired(this, reserveData);
+								reserveFired(this, reserveData);
 							}));
 						}
 					}
 
 					Thread.Sleep(100);
 				}
-			}, tokenSource.Token);
+			}, token);
 		}
 
 		public static ReserveModeManager GetInstance()
@@ -236,7 +240,10 @@ namespace FTPContentDistributor.Control
 				// マネージオブジェクトの解放
 
 				if (this.tokenSource != null)
+				{
+					this.tokenSource.Cancel();
 					this.tokenSource.Dispose();
+				}
 
 				if ((this.dispatcherTimer != null) && this.dispatcherTimer.IsEnabled)
 					this.dispatcherTimer.Stop();

@@ -263,8 +263,10 @@ namespace FTPContentDistributor.Control
         /// <summary>
         /// SwapフォルダをAutplayフォルダに戻す
         /// </summary>
-        public void RecoverAutoplayFolder()
+        public void RecoverAutoplayFolder(PlayFolder nPlayFolder)
         {
+            // The folder that SwapDeliverFolder renamed for this play folder.
+            string strAutoPlayFolder = getAutoplayFolderName(ApplicationConfig.CurrentModeType, nPlayFolder);
             try
             {
                 // 新規にリストを作成
@@ -283,20 +285,17 @@ namespace FTPContentDistributor.Control
                 // Recover Swap Folder
                 if (itemInfos.Count(t => t.Equals(SwapFolder)) > 0)
                 {
-                    DeveloperLogger.Debug(string.Format("Start recovery delivery folder. ({0} -> {1})", SwapFolder, AutoplayFolder));
+                    DeveloperLogger.Debug(string.Format("Start recovery delivery folder. ({0} -> {1})", SwapFolder, strAutoPlayFolder));
 
                     DeveloperLogger.Debug(string.Format("Do recover because recovery folder is."));
 
-                    // The target name is the static AutoplayFolder, not getAutoplayFolderName, so
-                    // in schedule mode this can differ from the folder that SwapDeliverFolder
-                    // renamed.
-                    if (itemInfos.Count(t => t.Equals(AutoplayFolder)) > 0)
+                    if (itemInfos.Count(t => t.Equals(strAutoPlayFolder)) > 0)
                     {
-                        RemoveDirectory(AutoplayFolder);
+                        RemoveDirectory(strAutoPlayFolder);
                     }
 
                     // 配信対象退避フォルダから元のフォルダ名に変更
-                    ftpClient.Rename(SwapFolder, AutoplayFolder);
+                    ftpClient.Rename(SwapFolder, strAutoPlayFolder);
 
                     DeveloperLogger.Debug(string.Format("End recovery delivery folder."));
                 }
@@ -555,7 +554,7 @@ namespace FTPContentDistributor.Control
                             }
                             else
                             {
-                                break;
+                                throw new NetworkException(string.Format("{0}[{1}]", Resources.DELIVER_MSG_DETAIL_ERROR_FTP, status));
                             }
                         }
                         else
@@ -578,9 +577,8 @@ namespace FTPContentDistributor.Control
                     }
 
                     var playListExportXmlFile = Path.Combine(ApplicationConfig.DataFolder, Path.GetFileName(ApplicationConfig.PlayListExportXmlFile));
-                    // The PlayList count is files.Count, not contents.Count, so it overstates the
-                    // entries when the loop ended early.
-                    CommonResult playListResult = SerializeUtility.SaveToXML(new PlayList("1.0.0", files.Count, contents), typeof(PlayList), playListExportXmlFile);
+                    // The PlayList count is that of the entries it holds.
+                    CommonResult playListResult = SerializeUtility.SaveToXML(new PlayList("1.0.0", contents.Count, contents), typeof(PlayList), playListExportXmlFile);
 
                     if (!playListResult.Result)
                     {
@@ -601,10 +599,8 @@ namespace FTPContentDistributor.Control
                             // 破損ファイルの可能性のあるファイルを削除しておく(受信側に配信させないため)
                             try
                             {
-                                DeveloperLogger.Debug(string.Format("Delete file to cancel because canceled in sending.:{0}", playListExportXmlFile));
-                                // Passes the local path of the PlayList file rather than its
-                                // remote name.
-                                ftpClient.DeleteFile(playListExportXmlFile);
+                                DeveloperLogger.Debug(string.Format("Delete file to cancel because canceled in sending.:{0}", Path.GetFileName(ApplicationConfig.PlayListExportXmlFile)));
+                                ftpClient.DeleteFile(Path.GetFileName(ApplicationConfig.PlayListExportXmlFile));
                             }
                             catch (Exception ex)
                             {
@@ -613,6 +609,10 @@ namespace FTPContentDistributor.Control
                             throw new CancelException();
 
                         }
+                    }
+                    if (playList != FtpStatusCode.ClosingData)
+                    {
+                        throw new NetworkException(string.Format("{0}[{1}]", Resources.DELIVER_MSG_DETAIL_ERROR_FTP, playList));
                     }
 
                     // Export PlayList.xml File Delete
@@ -667,7 +667,7 @@ namespace FTPContentDistributor.Control
                             }
                             else
                             {
-                                break;
+                                throw new NetworkException(string.Format("{0}[{1}]", Resources.DELIVER_MSG_DETAIL_ERROR_FTP, status));
                             }
                         }
                         else

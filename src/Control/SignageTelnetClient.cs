@@ -27,7 +27,7 @@ namespace FTPContentDistributor.Control
                 Log.DeveloperLogger.Debug("Start get machine name for decision to connection target before connection.");
                 // The detection connection is disposed before the model handler is created, so the
                 // two connections never overlap.
-                using (SignageModels.Base BaseModel = new SignageModels.Base(ipAddress, userName, password, ct, retry, retryDelayMs))
+                using (SignageModels.Base BaseModel = new SignageModels.Base(ipAddress, userName, password, ct, retry, retryDelayMs, port))
                 {
                     ConnectModel = BaseModel.GetMachineName();
                     // A device that reports no machine name cannot be matched to a handler, so
@@ -43,7 +43,7 @@ namespace FTPContentDistributor.Control
             else
             { ConnectModel = model; }
 
-            CreateSignageInstance(ConnectModel, ipAddress, userName, password, ct, retry, retryDelayMs);
+            CreateSignageInstance(ConnectModel, ipAddress, userName, password, ct, retry, retryDelayMs, port);
         }
 
         private void CreateSignageInstance(string model, string ipAddress, string userName, string password, CancellationToken ct, int retry, int retryDelayMs, int port = 10008)
@@ -64,15 +64,15 @@ namespace FTPContentDistributor.Control
                 {
                     VersinTypeFlg = true;
                     if (vtList[index].VersionType.Equals(ApplicationConfig.ModeType.Woods.ToString()))
-                    { SinageModel = new SignageModels.Woods(ipAddress, userName, password, ct, retry, retryDelayMs); }
+                    { SinageModel = new SignageModels.Woods(ipAddress, userName, password, ct, retry, retryDelayMs, port); }
                     else if (vtList[index].VersionType.Equals(ApplicationConfig.ModeType.Colorado2.ToString()))
-                    { SinageModel = new SignageModels.Colorado2(ipAddress, userName, password, ct, retry, retryDelayMs); }
+                    { SinageModel = new SignageModels.Colorado2(ipAddress, userName, password, ct, retry, retryDelayMs, port); }
                     else if (vtList[index].VersionType.Equals(ApplicationConfig.ModeType.Topaz.ToString()))
-                    { SinageModel = new SignageModels.Topaz(ipAddress, userName, password, ct, retry, retryDelayMs); }
+                    { SinageModel = new SignageModels.Topaz(ipAddress, userName, password, ct, retry, retryDelayMs, port); }
                 }
             }
-            // The flag records a name match only, not whether the version type was recognised.
-            if (!VersinTypeFlg) { throw new PanelException(string.Format("{0}[{1}]{2}", Resources.DELIVER_MSG_DETAIL_ERROR_PANEL_NOT_SUPPORT, model, Resources.STRING_PUNCTUATION)); }
+            // A name that matched with a version type of none of the three has no handler either.
+            if (!VersinTypeFlg || SinageModel == null) { throw new PanelException(string.Format("{0}[{1}]{2}", Resources.DELIVER_MSG_DETAIL_ERROR_PANEL_NOT_SUPPORT, model, Resources.STRING_PUNCTUATION)); }
         }
 
         #region Public function

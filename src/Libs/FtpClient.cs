@@ -50,9 +50,11 @@ namespace FTPContentDistributor.Libs
         public FtpStatusCode DeleteFile(string fileName)
         {
             string destPath=string.Empty;
-            string[] tmp=fileName.Split('/');
+            string[] tmp=fileName.TrimStart('/').Split('/');
 
-            if (uri.Contains(tmp[0]))
+            // A path that starts with a folder of uri, as a full-path listing gives, keeps only its
+            // file name.
+            if (tmp.Length > 1 && (uri + "/").Contains("/" + tmp[0] + "/"))
             {
                 fileName = fileName.Substring(fileName.LastIndexOf('/') + 1);
                 destPath = combine(uri, fileName).ToString(); ;
@@ -96,6 +98,7 @@ namespace FTPContentDistributor.Libs
                 }catch (Exception e)
                 {
                     DeveloperLogger.Debug(string.Format("Download File ({0})", e));
+                    throw;
                 }
                 return response.StatusDescription;
             }
@@ -349,8 +352,7 @@ namespace FTPContentDistributor.Libs
 
         private FtpWebRequest createRequest(string uri, string method)
         {
-             // Throws UriFormatException before the try block on a malformed string, so the null
-             // return below only covers request creation.
+             // Throws UriFormatException before the try block on a malformed string.
              var request = new Uri(uri);
             if (request.ToString().Contains("#"))
             {
@@ -375,9 +377,7 @@ namespace FTPContentDistributor.Libs
             catch
             {
                 DeveloperLogger.Debug(string.Format("Failed to create ftp directory. {0}",uri));
-                // Callers use the result without a null check, so a failure here shows up later as
-                // a NullReferenceException.
-                return null;
+                throw;
             }
         }
 

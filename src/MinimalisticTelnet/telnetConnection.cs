@@ -45,6 +45,7 @@ namespace MinimalisticTelnet
             {
                 if (ct.IsCancellationRequested)
                 {
+                    tcpSocket.Close();
                     CancelException ex = new CancelException();
                     throw ex;
                 }
@@ -103,6 +104,7 @@ namespace MinimalisticTelnet
                     // reported as CancelException rather than a network error.
                     if (ct.IsCancellationRequested)
                     {
+                        tcpSocket.Close();
                         CancelException ex = new CancelException();
                         throw ex;
                     }
@@ -111,6 +113,7 @@ namespace MinimalisticTelnet
 
                     if (e.SocketErrorCode == SocketError.ConnectionRefused)
                     {
+                        tcpSocket.Close();
                         NetworkException ex = new NetworkException(FTPContentDistributor.Properties.Resources.DELIVER_MSG_DETAIL_ERROR_TELNET_SETTING_OFF, e);
                         throw ex;
                     }
@@ -122,6 +125,7 @@ namespace MinimalisticTelnet
                         {
                             DeveloperLogger.ErrorException("Telnet connection error", e);
 
+                            tcpSocket.Close();
                             NetworkException ex = new NetworkException(FTPContentDistributor.Properties.Resources.DELIVER_MSG_DETAIL_ERROR_TELNET_NOTHING, e);
                             throw ex;
                         }
@@ -133,6 +137,7 @@ namespace MinimalisticTelnet
                     }
                     else
                     {
+                        tcpSocket.Close();
                         NetworkException ex = new NetworkException(FTPContentDistributor.Properties.Resources.DELIVER_MSG_DETAIL_ERROR_TELNET + "[" + e.Message + "]", e);
                         throw ex;
                     }

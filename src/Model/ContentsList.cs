@@ -68,11 +68,11 @@ namespace FTPContentDistributor.Model
             {
                 try
                 {
-                    // Null or empty input clears the list. A value equal to the cached XML is
-                    // skipped, so no new list is deserialized.
+                    // Null or empty input clears the list. A value equal to the XML of the live
+                    // list is skipped, so no new list is deserialized.
                     if (!string.IsNullOrEmpty(value))
                     {
-                        if (!_contents.Equals(value))
+                        if (!Contents.Equals(value))
                         {
                             _contents = value;
                             XmlSerializer serializer = new XmlSerializer(typeof(List<string>));
@@ -152,7 +152,7 @@ namespace FTPContentDistributor.Model
             Name = data.Name;
             Kind = data.Kind;
             // Copies through the XML form, so this object gets its own deserialized list, provided
-            // its cached XML differs. Id and Ew are not copied.
+            // its own list differs. Id and Ew are not copied.
             Contents = data.Contents;
             Order = data.Order;
             TopazOrder = data.TopazOrder;

@@ -1180,7 +1180,10 @@ namespace FTPContentDistributor.Model
                         data.FtpUserName,
                         data.FtpPassword,data.FtpPort))
                     {
-                        ftp.Login(ApplicationConfig.RetryCount, ApplicationConfig.RetryDelayMs, ct);
+                        if (!ftp.Login(ApplicationConfig.RetryCount, ApplicationConfig.RetryDelayMs, ct))
+                        {
+                            throw new NetworkException(Resources.DELIVER_MSG_DETAIL_ERROR_FTP);
+                        }
                     }
                     wasSucceeded = true;
                 }

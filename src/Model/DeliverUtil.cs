@@ -18,7 +18,7 @@ namespace FTPContentDistributor.Model
             // Send throws rather than returning a status when the host cannot be resolved or is
             // null; that exception is not caught here.
             bool ret = false;
-            System.Net.NetworkInformation.Ping sender = new System.Net.NetworkInformation.Ping();
+            using System.Net.NetworkInformation.Ping sender = new System.Net.NetworkInformation.Ping();
             System.Net.NetworkInformation.PingReply reply = sender.Send(ip, timeout);
             // Any status other than Success, including TimedOut, counts as unreachable.
             if (reply.Status == System.Net.NetworkInformation.IPStatus.Success)
@@ -44,10 +44,11 @@ namespace FTPContentDistributor.Model
 
             try
             {
-                // Broadcast a WOL packet
-                UdpClient udpClient = new UdpClient();
-                udpClient.Connect(IPAddress.Broadcast, 0);
-                udpClient.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, 0);
+                // Broadcast a WOL packet to the discard port, 9. Broadcast must be allowed before
+                // the socket is connected to the broadcast address.
+                using UdpClient udpClient = new UdpClient();
+                udpClient.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, 1);
+                udpClient.Connect(IPAddress.Broadcast, 9);
                 int i = 0;
                 // The packet uses 6 bytes of 255 plus 16 copies of the 6-byte MAC, which is 102
                 // bytes. The remaining 98 of the 200 sent bytes stay zero.

@@ -95,7 +95,7 @@ namespace FTPContentDistributor.Model
             string ftpUserName, string ftpPassword, int prot, int checkState)
             : base(name, place, ipAddress, telnetUserName, telnetPassword, ftpUserName, ftpPassword, prot, checkState)
         {
-            
+            Id = int.Parse(id);
         }
 
         /// <summary>

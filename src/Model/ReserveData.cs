@@ -199,11 +199,10 @@ namespace FTPContentDistributor.Model
                 {
                     if (!string.IsNullOrEmpty(value))
                     {
-                        // Skips work when the incoming XML equals the last cached text, so
+                        // Skips work when the incoming XML equals the XML of the live list, so
                         // reloading the same row does not clear and refill the list. That would
-                        // raise a PanelCount notice for every id. The cache is refreshed by the
-                        // getter, so the comparison is against what was last written or read.
-                        if (!this._panelIdsData.Equals(value))
+                        // raise a PanelCount notice for every id.
+                        if (!this.PanelIdsData.Equals(value))
                         {
                             this._panelIdsData = value;
                             var serializer = new XmlSerializer(typeof(ObservableCollection<int>));

@@ -175,8 +175,16 @@ namespace FTPContentDistributor.Control.SignageModels
             }
 
             // Logs in immediately, so an AuthException from here means no instance is created. The
-            // Telnet connection opened above is not closed on that path.
-            Login();
+            // Telnet connection opened above is closed on that path, as on any failed login.
+            try
+            {
+                Login();
+            }
+            catch
+            {
+                telnetClient.Close();
+                throw;
+            }
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace FTPContentDistributor.Control.SignageModels
 		/// IPアドレス、ユーザー名、パスワード、キャンセルトークン, 試行回数, 試行遅延時間(ms)の初期化を行います。
 		/// </summary>
 		public Woods(string ipAddress, string userName, string password, CancellationToken ct, int retry, int retryDelayMs, int port = 10008)
-			: base(ipAddress, userName, password, ct, retry, retryDelayMs)
+			: base(ipAddress, userName, password, ct, retry, retryDelayMs, port)
 		{ }
 
 		/// <summary>
