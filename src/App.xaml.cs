@@ -168,15 +168,15 @@ namespace FTPContentDistributor
                         DeveloperLogger.Debug(string.Format("IP Address : {0}", address.ToString()));
                     }
                 }
-
-                // Inside the catch, so a failure in the host name or address lookup above also
-                // skips the switch to software rendering.
-                RenderOptions.ProcessRenderMode = System.Windows.Interop.RenderMode.SoftwareOnly;    
             }
             catch
             {
                 //just ignore!
             }
+
+            // After the catch, so a failure in the host name or address lookup above does not
+            // skip the switch to software rendering.
+            RenderOptions.ProcessRenderMode = System.Windows.Interop.RenderMode.SoftwareOnly;
 
             // Default mode, replaced below once the saved target model has been read.
             ApplicationConfig.CurrentModeType = ApplicationConfig.ModeType.Topaz;

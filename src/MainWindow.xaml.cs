@@ -153,7 +153,7 @@ namespace FTPContentDistributor
 			this.ContentsListView.SelectedIndex = this.ContentsListView.Items.CurrentPosition;
 			this.ContentsListView.Focus();
 
-			if (((ContentsListViewModel)this.ContentsListView.Items.CurrentItem).IsEnabledState)
+			if (this.ContentsListView.Items.CurrentItem != null && ((ContentsListViewModel)this.ContentsListView.Items.CurrentItem).IsEnabledState)
 			{
 				this.selectedContentsListID = ((ContentsListViewModel)this.ContentsListView.Items.CurrentItem).Id;
 				this.contentsListControl.SelectContentsList(this.selectedContentsListID);
@@ -539,7 +539,7 @@ namespace FTPContentDistributor
 					}
 					else
 					{
-						this.AddContentsFiles(files);
+						this.AddContentsFiles(item, destContenstListId, files);
 					}
 				}
 				else
@@ -3332,8 +3332,12 @@ namespace FTPContentDistributor
 							}));
 
 							// Several tasks add to this shared result list while running in
-							// parallel.
-							result.Add(deliver.SendToPanel(data, panelId, ct, messageWindow.onProgressMessageUpdated, messageWindow.onProgressPercentUpdated));
+							// parallel, so each adds under its lock.
+							DeliverLogData log = deliver.SendToPanel(data, panelId, ct, messageWindow.onProgressMessageUpdated, messageWindow.onProgressPercentUpdated);
+							lock (result)
+							{
+								result.Add(log);
+							}
 
 							// Invoke rather than BeginInvoke, so the progress count is raised on
 							// the dialog thread before the task is treated as finished.

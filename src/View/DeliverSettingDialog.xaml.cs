@@ -191,7 +191,8 @@ namespace FTPContentDistributor.View
                         var term2 = LogDatas.FindAll(x => x.DeliverPanelId == p.Id && x.Success);
                         if (null != term2 && term2.Count > 0)
                         {
-                            resultStr = term2[term2.Count - 1].Result;
+                            // LogDatas is newest first, so the first match is the latest success.
+                            resultStr = term2[0].Result;
                             isChecked = false;
                             FilePlayType.IsEnabled = false;
                         }
@@ -389,7 +390,8 @@ namespace FTPContentDistributor.View
             int cntDisablePanel = 0;
             foreach (PanelInfo panelInfo in this.PanelList)
             {
-                if (panelInfo.IsChecked)
+                // A disabled panel counts once, checked or not.
+                if (panelInfo.IsChecked && panelInfo.IsEnabled)
                     panelSelectCount++;
                 if (!panelInfo.IsEnabled)
                     cntDisablePanel++;

@@ -48,7 +48,7 @@ namespace FTPContentDistributor.View
             }
             updateFileName = InputListRename.Text.Trim();
 
-            // If the copy fails, the error is only logged and the dialog stays open.
+            // If the copy fails, the error is logged and shown, and the dialog stays open.
             if (fileType.Equals(2))
             {
                 try
@@ -61,6 +61,7 @@ namespace FTPContentDistributor.View
                 }
                 catch (Exception ex)
                 {
+                    ShowMessageWindow(Properties.Resources.FILE_ISREADONLY_STATUS);
                     DeveloperLogger.ErrorException("Transcript universally unusable copying.", ex);
                 }
             }

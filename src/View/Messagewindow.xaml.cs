@@ -247,18 +247,31 @@ namespace FTPContentDistributor.View
                 task = Task.Factory.StartNew(
                      () =>
                      {
-                         this.BackgroundTaskResult = this.BackgroundTask(this, param, tokenSource.Token);
-                         // The task is still running at this point, so clearing this field is what
-                         // lets OnClosing accept the close below.
-                         this.BackgroundTask = null;
-                         // An exception from BackgroundTask skips these lines. The task then ends
-                         // Faulted, which OnClosing counts as finished.
-                         this.Dispatcher.Invoke(new Action(() => { this.Close(); }));
+                         try
+                         {
+                             this.BackgroundTaskResult = this.BackgroundTask(this, param, tokenSource.Token);
+                         }
+                         finally
+                         {
+                             // The task is still running at this point, so clearing this field is
+                             // what lets OnClosing accept the close below. An exception from
+                             // BackgroundTask closes the window too.
+                             this.BackgroundTask = null;
+                             this.Dispatcher.Invoke(new Action(() => { this.Close(); }));
+                         }
                      },
                  tokenSource.Token);
             }
             // Blocks until the window closes. The result is true only through the OK button.
-            return base.ShowDialog();
+            bool? result = base.ShowDialog();
+            // An exception from BackgroundTask is raised here, to the caller, once the task ended.
+            if (this.task != null)
+            {
+                Task.WaitAny(this.task);
+                if (this.task.IsFaulted)
+                    throw this.task.Exception;
+            }
+            return result;
         }
 
         /// <summary>

@@ -255,12 +255,16 @@ namespace FTPContentDistributor.View
                 if (!(String.IsNullOrEmpty(TextBox_IpAddres_1.Text) || String.IsNullOrEmpty(TextBox_IpAddres_2.Text)
                     || String.IsNullOrEmpty(TextBox_IpAddres_3.Text) || String.IsNullOrEmpty(TextBox_IpAddres_4.Text)))
                 {
-                    // Each part goes through int.Parse so leading zeros are dropped, e.g. "010"
+                    // Each part goes through byte.TryParse so leading zeros are dropped, e.g. "010"
                     // becomes "10", which keeps the duplicate check from missing the same address
-                    // typed differently.
-                    displayPanelData.IpAddress = String.Format("{0}.{1}.{2}.{3}",
-                        int.Parse(TextBox_IpAddres_1.Text), int.Parse(TextBox_IpAddres_2.Text),
-                        int.Parse(TextBox_IpAddres_3.Text), int.Parse(TextBox_IpAddres_4.Text));
+                    // typed differently. A part that is no number from 0 to 255 leaves the address
+                    // empty, which the required check then reports.
+                    byte ip1, ip2, ip3, ip4;
+                    if (byte.TryParse(TextBox_IpAddres_1.Text, out ip1) && byte.TryParse(TextBox_IpAddres_2.Text, out ip2)
+                        && byte.TryParse(TextBox_IpAddres_3.Text, out ip3) && byte.TryParse(TextBox_IpAddres_4.Text, out ip4))
+                        displayPanelData.IpAddress = String.Format("{0}.{1}.{2}.{3}", ip1, ip2, ip3, ip4);
+                    else
+                        displayPanelData.IpAddress = String.Empty;
                 }
                 else
                 {
@@ -268,10 +272,11 @@ namespace FTPContentDistributor.View
 
                 }
 
-                // A blank port box is stored as null; Validate then rejects it because a null port
-                // turns into an empty string.
-                if (!string.IsNullOrEmpty(FtpProt.Text.Trim()))
-                    displayPanelData.FtpPort = Convert.ToInt32(FtpProt.Text.Trim());
+                // A blank port box, or one that holds no int, is stored as null; Validate then
+                // rejects it because a null port turns into an empty string.
+                int ftpPort;
+                if (int.TryParse(FtpProt.Text.Trim(), out ftpPort))
+                    displayPanelData.FtpPort = ftpPort;
                 else
                     displayPanelData.FtpPort = null;
 
@@ -329,7 +334,7 @@ namespace FTPContentDistributor.View
 
             //Ftpボートの範囲制限（1025～65535）をオペレーティング·システムが予約するが、それらのポートを使用して使用可能な数を制限し、許容。
             if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Topaz)
-                if (FtpProt.Text.Trim() != "" && Convert.ToInt32(FtpProt.Text.Trim()) < 1025)
+                if (data.FtpPort < 1025 || data.FtpPort > 65535)
                 {
                     ShowMessageWindow(Properties.Resources.ENTER_FTP_PORT_TNUMBER);
                     return false;

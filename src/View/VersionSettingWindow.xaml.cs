@@ -52,15 +52,16 @@ namespace FTPContentDistributor.View
             // asked for again.
             int mode = 0;
 
-            // SelectedValue is null when nothing is selected, and ToString would then throw.
-            if (ComboBox_PowerControl_Version.SelectedValue.ToString().Equals(ApplicationConfig.ModelTopaz))
+            // SelectedValue is null when nothing is selected; Convert.ToString makes that an empty
+            // string, so no model is set and the window stays open.
+            if (Convert.ToString(ComboBox_PowerControl_Version.SelectedValue).Equals(ApplicationConfig.ModelTopaz))
             {
                 ApplicationConfig.CurrentModeType = ApplicationConfig.ModeType.Topaz;
                 DeliverSettingDialog.FileNameUri = "AutoPlay";
                 mode = 2;
                 settingState = true;
             }
-            else if (ComboBox_PowerControl_Version.SelectedValue.ToString().Equals(ApplicationConfig.ModelColorado2))
+            else if (Convert.ToString(ComboBox_PowerControl_Version.SelectedValue).Equals(ApplicationConfig.ModelColorado2))
             {
                 ApplicationConfig.CurrentModeType = ApplicationConfig.ModeType.Colorado2;
                 DeliverSettingDialog.FileNameUri = "autoplay";
