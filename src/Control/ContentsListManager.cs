@@ -112,13 +112,13 @@ namespace FTPContentDistributor.Control
                                 {
                                     if (imgNum.Equals(list.filePathList.Count))
                                     {
-                                        list.Kind = 1;
+                                        list.Kind = ContentsList.KIND_JPG;
                                         list.IsEnabledState = true;
                                         result.Add(list);
                                     }
                                     else if (videoNum.Equals(list.filePathList.Count))
                                     {
-                                        list.Kind = 2;
+                                        list.Kind = ContentsList.KIND_WMV;
                                         list.IsEnabledState = true;
                                         result.Add(list);
                                     }
@@ -282,9 +282,8 @@ namespace FTPContentDistributor.Control
                             context.SubmitChanges();
                             // The new Id is read back as the largest Id in the table once the
                             // insert is submitted.
-                            var result = from x in table orderby x.Id select x;
-                            int? id = result.Max(t => t.Id);
-                            data.Id = id;
+                            var sorted = from x in table orderby x.Id select x;
+                            data.Id = sorted.Max(t => t.Id);
                         }
                     }
                 }
@@ -327,9 +326,8 @@ namespace FTPContentDistributor.Control
                             else
                             {
                                 //IDが無ければ連番の作成を依頼する。
-                                var result = from x in table orderby x.Id select x;
-                                int? id = (result.Max(t => t.Id) ?? 0) + 1;
-                                data.Id = id;
+                                var sorted = from x in table orderby x.Id select x;
+                                data.Id = (sorted.Max(t => t.Id) ?? 0) + 1;
                                 table.InsertOnSubmit(data);
                                 context.SubmitChanges();
                             }

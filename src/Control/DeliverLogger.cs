@@ -175,8 +175,7 @@ namespace FTPContentDistributor.Control
         
         private string GetContentsListString(List<String> list)
         {
-            string strContnetsList = "ファイル名を並べて返します";
-            return strContnetsList;
+            return "ファイル名を並べて返します";
         }
 
         /// <summary>
@@ -229,7 +228,7 @@ namespace FTPContentDistributor.Control
         public DeliverLogData MakeLogData(DeliverPanelData panel)
         {
             return new DeliverLogData(DateTime.Now, string.Empty, string.Empty
-                        , new int?(0), string.Empty,  string.Empty, string.Empty
+                        , 0, string.Empty,  string.Empty, string.Empty
                         , panel.Id.Value, panel.Name, panel.IpAddress, panel.Place);
         }
 

@@ -91,7 +91,7 @@ namespace FTPContentDistributor.Control
                         {
                             if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Colorado2)
                             {
-                                if (r.VersionType == 1)
+                                if (r.VersionType == (int)DeliverPanelVersionType.SDF)
                                 {
                                     newList.Add(r);
                                 }
@@ -103,7 +103,7 @@ namespace FTPContentDistributor.Control
 
                             else // 動作モード：ファイル配信のみ
                             {
-                                if (r.VersionType == 2)
+                                if (r.VersionType == (int)DeliverPanelVersionType.SDFv2)
                                 {
                                     newList.Add(r);
                                 }
@@ -153,19 +153,18 @@ namespace FTPContentDistributor.Control
                         // the method returns false.
                         if (data.Id != null) //新規データかどうか
                         {
-                            DeliverPanelData t = panelData.Single(x => x.Id == data.Id);
-                            t.copy(data);
+                            DeliverPanelData record = panelData.Single(x => x.Id == data.Id);
+                            record.copy(data);
                             db.SubmitChanges();
                         }
                         else
                         {
                             panelData.InsertOnSubmit(data);
                             db.SubmitChanges();
-                            IQueryable<DeliverPanelData> Table = panelData.OrderBy(x => x.Id);
+                            IQueryable<DeliverPanelData> sorted = panelData.OrderBy(x => x.Id);
                             // The new row's Id is taken as the largest Id in the table after the
                             // insert, and written back into data.
-                            int? id = Table.Max(t => t.Id);
-                            data.Id = id;
+                            data.Id = sorted.Max(t => t.Id);
                         }
                     }
                 }
@@ -237,8 +236,8 @@ namespace FTPContentDistributor.Control
                         System.Data.Linq.DataContext db = new System.Data.Linq.DataContext(con);
                         System.Data.Linq.Table<DeliverPanelData> panelData = db.GetTable<DeliverPanelData>();
 
-                        IQueryable<DeliverPanelData> Table = panelData.Where(x => x.Id == panelId);
-                        data = Table.Single(t=>t.Id == panelId);
+                        IQueryable<DeliverPanelData> matches = panelData.Where(x => x.Id == panelId);
+                        data = matches.Single(t=>t.Id == panelId);
                     }
                 }
                 catch (Exception e)

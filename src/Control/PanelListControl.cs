@@ -84,10 +84,10 @@ namespace FTPContentDistributor.Control
 
                 // 削除した端末を予約一覧から削除する
                 List<ReserveData> reserveAllList = ReserveListManager.GetInstance().GetAllList();
-                bool subFlg;
+                bool removed;
                 foreach (ReserveData item in reserveAllList)
                 {
-                    subFlg = false;
+                    removed = false;
                     ObservableCollection<int> tempIds = new ObservableCollection<int>(item.PanelIds);
                     foreach (int tempId in tempIds)
                     {
@@ -97,11 +97,11 @@ namespace FTPContentDistributor.Control
                         // entries of the same id.
                         if(item.PanelIds.Contains( baseData.Id.Value))
                         {
-                            subFlg = true;
+                            removed = true;
                             item.PanelIds.Remove(baseData.Id.Value);
                         }
                     }
-                    if(subFlg)
+                    if(removed)
                     {
                         ReserveListManager.GetInstance().Update(item);
                     }
@@ -127,27 +127,27 @@ namespace FTPContentDistributor.Control
 
             // Terminals whose VersionType is neither 1 nor 2 are counted together in their own
             // group.
-            int api = 0;
-            int lan = 0;
-            int no=0;
+            int sdfCount = 0;
+            int sdfv2Count = 0;
+            int otherCount=0;
             for (int i = 0; i < list.Count; i++)
             {
-                if(list[i].VersionType == 1)
+                if(list[i].VersionType == (int)DeliverPanelVersionType.SDF)
                 {
-                    api++;
+                    sdfCount++;
                 }
-                else if(list[i].VersionType == 2)
+                else if(list[i].VersionType == (int)DeliverPanelVersionType.SDFv2)
                 {
-                    lan++;
+                    sdfv2Count++;
                 }
                 else
                 {
-                    no++;
+                    otherCount++;
                 }    
             }
             // Each type is checked on its own against the same limit, e.g. with a limit of 10, a
             // file with 10 type-1 and 10 type-2 terminals passes, while 11 of either type fails.
-            if(api > ApplicationConfig.NumberOfPanels)
+            if(sdfCount > ApplicationConfig.NumberOfPanels)
             {
                 MainWindow.impotType = false;
                 // An over-limit file ends the import without throwing and without touching stored
@@ -155,13 +155,13 @@ namespace FTPContentDistributor.Control
                 ImportSumState = true;
                 return;
             }
-            else if(lan > ApplicationConfig.NumberOfPanels)
+            else if(sdfv2Count > ApplicationConfig.NumberOfPanels)
             {
                 MainWindow.impotType = false;
                 ImportSumState = true;
                 return;
             }
-            else if(no > ApplicationConfig.NumberOfPanels)
+            else if(otherCount > ApplicationConfig.NumberOfPanels)
             {
                 MainWindow.impotType = false;
                 ImportSumState = true;

@@ -79,7 +79,7 @@ namespace FTPContentDistributor.Control
 		public List<ReserveData> GetUnUsedListType()
 		{
 			return GetAllList()
-				.FindAll(x => x.IsEnabled == 2);
+				.FindAll(x => x.IsEnabled == (int)ReserveData.IsCheckType.DeliverComplete);
 		}
 
 		/// <summary>
@@ -101,12 +101,12 @@ namespace FTPContentDistributor.Control
 						IQueryable<ReserveData> query = null;
 						if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Topaz)
 						{
-							query = table.Where(x => x.VersionType == 2).OrderBy(x => x.Id);
+							query = table.Where(x => x.VersionType == (int)DeliverPanelVersionType.SDFv2).OrderBy(x => x.Id);
 							
 						}
 						else
 						{
-							query = table.Where(x => x.VersionType == 1).OrderBy(x => x.Id);
+							query = table.Where(x => x.VersionType == (int)DeliverPanelVersionType.SDF).OrderBy(x => x.Id);
 						}
 						
 						// IsEnabled is set in memory from VersionType: 1 for the current mode, 2
@@ -115,24 +115,24 @@ namespace FTPContentDistributor.Control
 						{
 							if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Topaz)
 							{
-								if (data.VersionType == 1)
+								if (data.VersionType == (int)DeliverPanelVersionType.SDF)
 								{
-									data.IsEnabled = 2;
+									data.IsEnabled = (int)ReserveData.IsCheckType.DeliverComplete;
 								}
 								else
 								{
-									data.IsEnabled = 1;
+									data.IsEnabled = (int)ReserveData.IsCheckType.Enable;
 								}
 							}
 							else
 							{
-								if (data.VersionType == 1)
+								if (data.VersionType == (int)DeliverPanelVersionType.SDF)
 								{
-									data.IsEnabled = 1;
+									data.IsEnabled = (int)ReserveData.IsCheckType.Enable;
 								}
 								else
 								{
-									data.IsEnabled = 2;
+									data.IsEnabled = (int)ReserveData.IsCheckType.DeliverComplete;
 								}
 							}
 							list.Add(data);
@@ -173,24 +173,24 @@ namespace FTPContentDistributor.Control
 						{
 							if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Topaz)
 							{
-								if (data.VersionType == 1)
+								if (data.VersionType == (int)DeliverPanelVersionType.SDF)
 								{
-									data.IsEnabled = 2;
+									data.IsEnabled = (int)ReserveData.IsCheckType.DeliverComplete;
 								}
 								else
 								{
-									data.IsEnabled = 1;
+									data.IsEnabled = (int)ReserveData.IsCheckType.Enable;
 								}
 							}
 							else
 							{
-								if (data.VersionType == 1)
+								if (data.VersionType == (int)DeliverPanelVersionType.SDF)
 								{
-									data.IsEnabled = 1;
+									data.IsEnabled = (int)ReserveData.IsCheckType.Enable;
 								}
 								else
 								{
-									data.IsEnabled = 2;
+									data.IsEnabled = (int)ReserveData.IsCheckType.DeliverComplete;
 								}
 							}
 							list.Add(data);
@@ -233,7 +233,7 @@ namespace FTPContentDistributor.Control
 					else
 					{
 						data = new ReserveData();
-						data.IsEnabled = 3;
+						data.IsEnabled = (int)ReserveData.IsCheckType.ReserveComplete;
 						data.No = no;
 					}
 					list.Add(data);
@@ -249,9 +249,9 @@ namespace FTPContentDistributor.Control
 			List<ReserveData> reserveList = _GetAllListCheck(throwException);
 			if (reserveList != null)
 			{
-				for (int no = 0; no < reserveList.Count; no++)
+				for (int i = 0; i < reserveList.Count; i++)
 				{					
-					list.Add(reserveList[no]);
+					list.Add(reserveList[i]);
 				}
 			}
 			return list;
@@ -314,9 +314,8 @@ namespace FTPContentDistributor.Control
 							dc.SubmitChanges();
 							// The new Id is read back as the table's largest Id. This holds only
 							// while each insert gets the highest key.
-							IQueryable<ReserveData> list = tbl.OrderBy(x => x.Id);
-							int? maxId = list.Max(t => t.Id);
-							data.Id = maxId;
+							IQueryable<ReserveData> sorted = tbl.OrderBy(x => x.Id);
+							data.Id = sorted.Max(t => t.Id);
 						}
 					}
 				}

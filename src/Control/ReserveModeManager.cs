@@ -52,24 +52,24 @@ namespace FTPContentDistributor.Control
 			dispatcherTimer.Tick += new EventHandler(dispatcherTimer_Tick);
 
 			//モードを予約モードに
-			SettingData now = SettingManager.GetInstance().GetData();
+			SettingData setting = SettingManager.GetInstance().GetData();
 			List<ReserveData> unused = ReserveListManager.GetInstance().GetUnUsedList();
 			List<ReserveData> used = ReserveListManager.GetInstance().GetUsedList();
 			// Reserve mode requires StartupReserveWindow, at least one stored slot, and one of
 			// those slots enabled for the current mode.
-			if (unused != null && unused.Count < ReserveListManager.MAX_NO && now.StartupReserveWindow )
+			if (unused != null && unused.Count < ReserveListManager.MAX_NO && setting.StartupReserveWindow )
 			{
-				int reserve = 0;
+				int enabledCount = 0;
 
 				for (int i = 0; i < used.Count; i++)
 				{
-					if (used[i].IsEnabled.Equals(1))
+					if (used[i].IsEnabled.Equals((int)ReserveData.IsCheckType.Enable))
 					{
-						reserve = reserve + 1;
+						enabledCount = enabledCount + 1;
 					}
 				}
 
-				if (reserve > 0)
+				if (enabledCount > 0)
 				{
 					SetMode(Mode.Reserve);
 				}
@@ -173,7 +173,7 @@ namespace FTPContentDistributor.Control
 						(currentDate.DayOfWeek == DayOfWeek.Friday && reserveData.Friday == true) || 
 						(currentDate.DayOfWeek == DayOfWeek.Saturday && reserveData.Saturday == true))
 					{
-						if (reserveTime.CompareTo(prevDate) > 0 && reserveTime.CompareTo(currentDate) <= 0 && reserveData.IsEnabled == 1)
+						if (reserveTime.CompareTo(prevDate) > 0 && reserveTime.CompareTo(currentDate) <= 0 && reserveData.IsEnabled == (int)ReserveData.IsCheckType.Enable)
 						{
 							Enqueue(reserveData);
 						}

@@ -183,7 +183,7 @@ namespace FTPContentDistributor.Control
             itemInfos = ftpClient.ListDirectory();
             if (itemInfos.Length != 0)
             {
-                DeveloperLogger.Debug(string.Format("Failed to delete all files.", new object[0]));
+                DeveloperLogger.Debug(string.Format("Failed to delete all files."));
             }
         }
 
@@ -228,7 +228,7 @@ namespace FTPContentDistributor.Control
                     for (int iIndex = 0; iIndex < itemInfos.Length; iIndex++)
                     {
                         string[] subPath = itemInfos[iIndex].Split('/');
-                        itemInfos[iIndex] = subPath[subPath.Length - 1].ToString();
+                        itemInfos[iIndex] = subPath[subPath.Length - 1];
                     }
                 }
 
@@ -279,7 +279,7 @@ namespace FTPContentDistributor.Control
                     for (int iIndex = 0; iIndex < itemInfos.Length; iIndex++)
                     {
                         string[] subPath = itemInfos[iIndex].Split('/');
-                        itemInfos[iIndex] = subPath[subPath.Length - 1].ToString();
+                        itemInfos[iIndex] = subPath[subPath.Length - 1];
                     }
                 }
                 // Recover Swap Folder
@@ -335,7 +335,7 @@ namespace FTPContentDistributor.Control
                     for (int iIndex = 0; iIndex < itemInfos.Length; iIndex++)
                     {
                         string[] subPath = itemInfos[iIndex].Split('/');
-                        itemInfos[iIndex] = subPath[subPath.Length - 1].ToString();
+                        itemInfos[iIndex] = subPath[subPath.Length - 1];
                     }
                 }
                 // Autplayフォルダを退避、Deliverフォルダを表のフォルダ名に変更
@@ -515,10 +515,9 @@ namespace FTPContentDistributor.Control
                             ftpFile = StringUtility.GetUniqueListName(Path.GetFileNameWithoutExtension(ftpFile), names);
                             orignalName = ftpFile + Path.GetExtension(orignalName);
                             orignaltExportList.Add(new ExportList(file, ftpFile));
-                            var ftpOrignalFile = orignalName;
 
                             count++;
-                            var status = ftpClient.UploadFile(file, ftpOrignalFile, ct);
+                            var status = ftpClient.UploadFile(file, orignalName, ct);
 
                             //logging
                             if (status == FtpStatusCode.ActionNotTakenInsufficientSpace)
@@ -530,8 +529,8 @@ namespace FTPContentDistributor.Control
                                 // 破損ファイルの可能性のあるファイルを削除しておく(受信側に配信させないため)
                                 try
                                 {
-                                    DeveloperLogger.Debug(string.Format("Delete file to cancel because canceled in sending.:{0}", ftpOrignalFile));
-                                    ftpClient.DeleteFile(ftpOrignalFile);
+                                    DeveloperLogger.Debug(string.Format("Delete file to cancel because canceled in sending.:{0}", orignalName));
+                                    ftpClient.DeleteFile(orignalName);
                                 }
                                 catch (Exception ex)
                                 {
@@ -541,7 +540,7 @@ namespace FTPContentDistributor.Control
                             }
                             else if (status == FtpStatusCode.ClosingData)
                             {
-                                DeveloperLogger.Debug(string.Format("Transfered files({0})", ftpOrignalFile));
+                                DeveloperLogger.Debug(string.Format("Transfered files({0})", orignalName));
 
                                 // フォルダ遷移が完了
                                 updateProgress.Invoke(this, panelId, string.Format(Resources.DELIVER_PROGRESS_FILE_SENDING, count - 1, files.Count));
@@ -585,14 +584,14 @@ namespace FTPContentDistributor.Control
                         throw new FileException(playListResult.Message);
                     }
 
-                    var playList = ftpClient.UploadFile(playListExportXmlFile, Path.GetFileName(ApplicationConfig.PlayListExportXmlFile), ct);
+                    var playListStatus = ftpClient.UploadFile(playListExportXmlFile, Path.GetFileName(ApplicationConfig.PlayListExportXmlFile), ct);
                     
                     //logging
-                    if (playList == FtpStatusCode.ActionNotTakenInsufficientSpace)
+                    if (playListStatus == FtpStatusCode.ActionNotTakenInsufficientSpace)
                     {
                         throw new DeliverException(Resources.DELIVER_MSG_DETAIL_ERROR_FTP_STORAGE);
                     }
-                    else if (playList == FtpStatusCode.Undefined)
+                    else if (playListStatus == FtpStatusCode.Undefined)
                     {
                         if (ct.IsCancellationRequested)
                         {
@@ -610,9 +609,9 @@ namespace FTPContentDistributor.Control
 
                         }
                     }
-                    if (playList != FtpStatusCode.ClosingData)
+                    if (playListStatus != FtpStatusCode.ClosingData)
                     {
-                        throw new NetworkException(string.Format("{0}[{1}]", Resources.DELIVER_MSG_DETAIL_ERROR_FTP, playList));
+                        throw new NetworkException(string.Format("{0}[{1}]", Resources.DELIVER_MSG_DETAIL_ERROR_FTP, playListStatus));
                     }
 
                     // Export PlayList.xml File Delete
@@ -823,13 +822,13 @@ namespace FTPContentDistributor.Control
             // 連番文字列に拡張子を結合
             switch (kind)
             {
-                case 1:
+                case ContentsList.KIND_JPG:
                     name = name + ".jpg";
                     break;
-                case 2:
+                case ContentsList.KIND_WMV:
                     name = name + ".wmv";
                     break;
-                case 3:
+                case ContentsList.KIND_MP4:
                     name = name + ".mp4";
                     break;
                 default:

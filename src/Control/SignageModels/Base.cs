@@ -225,11 +225,11 @@ namespace FTPContentDistributor.Control.SignageModels
         {
             if (!string.IsNullOrEmpty(r))
             {
-                string[] Split = r.Trim().Split(' ');
+                string[] tokens = r.Trim().Split(' ');
 
-                if (Split.Length > 0)
+                if (tokens.Length > 0)
                 {
-                    r = Split[0];
+                    r = tokens[0];
                 }
             }
             return r;
@@ -276,7 +276,7 @@ namespace FTPContentDistributor.Control.SignageModels
         /// <exception cref="FTPContentDistributor.MyException.AuthException">認証に問題あり</exception>
         protected string SetInformation(string s, int doubleReadRetry = 0)
         {
-            string timerStr = string.Empty;
+            string reply = string.Empty;
             try
             {
                 if (this.Login())
@@ -291,20 +291,20 @@ namespace FTPContentDistributor.Control.SignageModels
                     // whatever the last read left behind.
                     for (int i = 0; i <= doubleReadRetry; i++)
                     {
-                        if (!telnetClient.GetTelnetReturn(ref timerStr, "\r\n")) break;
-                        timerStr = this.GetResponse(timerStr);
+                        if (!telnetClient.GetTelnetReturn(ref reply, "\r\n")) break;
+                        reply = this.GetResponse(reply);
                         // Busy answers are matched without regard to case and are skipped, so the
                         // caller never sees WAIT as the result.
-                        if (!timerStr.ToUpper().Equals("WAIT"))
+                        if (!reply.ToUpper().Equals("WAIT"))
                         {
-                            DeveloperLogger.Debug(timerStr);
+                            DeveloperLogger.Debug(reply);
                             break;
                         }
                         else 
                         {
                           // Cleared so that, if the reads run out while the display is still busy,
                           // the result is empty rather than WAIT.
-                          timerStr = string.Empty;
+                          reply = string.Empty;
                         }
                     }
 
@@ -323,7 +323,7 @@ namespace FTPContentDistributor.Control.SignageModels
                 DeveloperLogger.ErrorException("", e);
             }
 
-            return timerStr;
+            return reply;
         }
 
         /// <summary>
@@ -335,8 +335,8 @@ namespace FTPContentDistributor.Control.SignageModels
         /// <exception cref="FTPContentDistributor.MyException.AuthException">認証に問題あり</exception>
         protected string GetInformation(string s, int retry = 0)
         {
-            string res = string.Empty;
-            string timerStr = string.Empty;
+            string rawReply = string.Empty;
+            string reply = string.Empty;
             try
             {
                 if (this.Login())
@@ -349,20 +349,20 @@ namespace FTPContentDistributor.Control.SignageModels
 
                     for (int i = 0; i <= retry; i++)
                     {
-                        // The raw reply goes into res and only its first token into timerStr,
+                        // The raw reply goes into rawReply and only its first token into reply,
                         // which is what gets returned.
-                        if (!telnetClient.GetTelnetReturn(ref res, "\r\n")) break;
-                        timerStr = this.GetResponse(res);
-                        if (!timerStr.ToUpper().Equals("WAIT"))
+                        if (!telnetClient.GetTelnetReturn(ref rawReply, "\r\n")) break;
+                        reply = this.GetResponse(rawReply);
+                        if (!reply.ToUpper().Equals("WAIT"))
                         {
-                            DeveloperLogger.Debug(timerStr);
+                            DeveloperLogger.Debug(reply);
                             break;
                         }
                         else {
                             // Both strings are reset so that a busy answer on the last allowed
                             // read ends with an empty result.
-                            res = string.Empty;
-                            timerStr = string.Empty;
+                            rawReply = string.Empty;
+                            reply = string.Empty;
                         }
                     }
                     
@@ -381,7 +381,7 @@ namespace FTPContentDistributor.Control.SignageModels
                 DeveloperLogger.ErrorException("", e);
             }
 
-            return  timerStr;
+            return  reply;
         }
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace FTPContentDistributor.Control.SignageModels
 			// Colorado2 maps the reply to a label instead of returning the empty string that Woods
 			// returns.
 			DeveloperLogger.Debug("Start check media type.(FCON????)");
-			string response = GetInformation("FCON????", 200);
+			string response = GetInformation("FCON????", ResponseLongtimeTimeouts);
 			if (string.IsNullOrEmpty(response))
 			{
 				throw new MyException.PanelException(Resources.DELIVER_MSG_DETAIL_ERROR_GET_DATA_MEDIA_TYPE);
@@ -36,11 +36,11 @@ namespace FTPContentDistributor.Control.SignageModels
 			string ret = "[ERR]";
 			// Only "0" and "1" are valid. Any other non-empty reply throws instead of returning
 			// the "[ERR]" default.
-			if ("0".Equals(response))
+			if (MediaTypeUsb.Equals(response))
 			{
 				ret = "[USB]";
 			}
-			else if ("1".Equals(response))
+			else if (MediaTypeSd.Equals(response))
 			{
 				ret = "[SD]";
 			}
@@ -64,7 +64,7 @@ namespace FTPContentDistributor.Control.SignageModels
 			string fcheState = GetFtpOnOff();
 			// FTP counts as supported only when the reply is exactly "1". Any other value throws a
 			// PanelException.
-			if (!"1".Equals(fcheState))
+			if (!FtpOn.Equals(fcheState))
 			{
 				throw new PanelException(Resources.DELIVER_MSG_DETAIL_ERROR_FTP_NOT_SUPPORT);
 			}
@@ -90,13 +90,13 @@ namespace FTPContentDistributor.Control.SignageModels
 		{
             // パネルモジュールバージョン Ver.8 対応のため、
             // スタンバイ時に再設定する場合は、強制パワーを使うように仕様変更
-            if (state.Equals("1"))
+            if (state.Equals(PowerStateActive))
             {
                 // A state of "1" is sent with the "POWR0100" prefix. Every other state goes to the
                 // Woods path with "POWR0000".
                 string command = this.MakeCommand("POWR0100", state);
                 DeveloperLogger.Debug(string.Format("Start set power state[Force]({0})", command));
-                string response = SetInformation(command, 200);
+                string response = SetInformation(command, ResponseLongtimeTimeouts);
                 if (response.IndexOf(TelnetStatusOk) < 0)
                 {
                     DeveloperLogger.Debug(string.Format("Error for set power state.({0})", response));

@@ -27,7 +27,7 @@ namespace FTPContentDistributor.Control.SignageModels
             DeveloperLogger.Debug(string.Format("Start get power state.(POWR????)"));
             // This repeats the Woods logic: an empty reply throws, and otherwise the raw reply is
             // returned.
-            string response = GetInformation("POWR????", 200);
+            string response = GetInformation("POWR????", ResponseLongtimeTimeouts);
             if (string.IsNullOrEmpty(response))
             {
                 throw new MyException.PanelException(Resources.DELIVER_MSG_DETAIL_ERROR_GET_DATA_POWER);
@@ -44,7 +44,7 @@ namespace FTPContentDistributor.Control.SignageModels
 		{
             DeveloperLogger.Debug(string.Format("Start get firmware version.(FMVR????)"));
 			// As in Woods, an empty reply is returned without any check.
-			string firmVersion = GetInformation("FMVR????", 200);
+			string firmVersion = GetInformation("FMVR????", ResponseLongtimeTimeouts);
 			DeveloperLogger.Debug(string.Format("firmware version got. >> ({0})", firmVersion));
             return firmVersion;
         }
@@ -59,7 +59,7 @@ namespace FTPContentDistributor.Control.SignageModels
             // ten-digit "yyMMddHHmm" text.
             string command = MakeCommand("DATE0000000000", date.ToString("yyMMddHHmm"));
             DeveloperLogger.Debug(string.Format("Start set date.({0})", command));
-            string response = SetInformation(command, 200);
+            string response = SetInformation(command, ResponseLongtimeTimeouts);
 
             // As in Woods, a reply with ERR is accepted, and only a reply with neither OK nor ERR
             // throws.
@@ -78,7 +78,7 @@ namespace FTPContentDistributor.Control.SignageModels
 		{
 			DeveloperLogger.Debug(string.Format("Start get NTP on/off(AMDT????)"));
 			// An empty reply throws with the generic telnet error tagged "[AMDT]".
-			string response = GetInformation("AMDT????", 200);
+			string response = GetInformation("AMDT????", ResponseLongtimeTimeouts);
 			if (string.IsNullOrEmpty(response))
 			{
 				throw new MyException.PanelException(Resources.DELIVER_MSG_DETAIL_ERROR_TELNET + "[AMDT]");
@@ -95,7 +95,7 @@ namespace FTPContentDistributor.Control.SignageModels
 		public override string GetFtpOnOff()
 		{
 			DeveloperLogger.Debug(string.Format("Start get FTP on/off(FCHE????)"));
-			string response = GetInformation("FCHE????", 200);
+			string response = GetInformation("FCHE????", ResponseLongtimeTimeouts);
 			if (string.IsNullOrEmpty(response))
 			{
 				throw new MyException.PanelException(Resources.DELIVER_MSG_DETAIL_ERROR_GET_DATA_FTP_ONOFF);
@@ -123,7 +123,7 @@ namespace FTPContentDistributor.Control.SignageModels
 			}
 			// From the values seen on real panels, both "0" (not set) and "2" (disabled) end up
 			// here.
-			if (!"1".Equals(fcheState))
+			if (!FtpOn.Equals(fcheState))
 			{
 				throw new PanelException(Resources.DELIVER_MSG_DETAIL_ERROR_FTP_NOT_SUPPORT);
 			}
@@ -137,7 +137,7 @@ namespace FTPContentDistributor.Control.SignageModels
 		public override string CheckMediaType()
 		{
 			DeveloperLogger.Debug("Start check media type.(FCON????)");
-            string response = GetInformation("FCON????", 200);
+            string response = GetInformation("FCON????", ResponseLongtimeTimeouts);
 			if (string.IsNullOrEmpty(response))
 			{
 				throw new MyException.PanelException(Resources.DELIVER_MSG_DETAIL_ERROR_GET_DATA_MEDIA_TYPE);
@@ -145,15 +145,15 @@ namespace FTPContentDistributor.Control.SignageModels
 
 			string ret = "[ERR]";
 			// Topaz also accepts "2" as internal storage. Any other value throws.
-			if ("0".Equals(response))
+			if (MediaTypeUsb.Equals(response))
 			{
 				ret = "[USB]";
 			}
-			else if ("1".Equals(response))
+			else if (MediaTypeSd.Equals(response))
 			{
 				ret = "[SD]";
 			}
-			else if ("2".Equals(response))
+			else if (MediaTypeInternal.Equals(response))
 			{
 				ret = "[Internal]";
 			}
@@ -178,7 +178,7 @@ namespace FTPContentDistributor.Control.SignageModels
 		{
 			DeveloperLogger.Debug("Get Android Foreground Application.(AFAP)");
 			// The command is sent as bare "AFAP" with no "????" suffix. An empty reply throws.
-			string applicationName = GetInformation("AFAP", 200);
+			string applicationName = GetInformation("AFAP", ResponseLongtimeTimeouts);
 			if (string.IsNullOrEmpty(applicationName))
 			{
 				throw new MyException.PanelException(Resources.DELIVER_MSG_DETAIL_ERROR_TELNET + "[AFAP]");
@@ -196,7 +196,7 @@ namespace FTPContentDistributor.Control.SignageModels
 		{
 			DeveloperLogger.Debug("Get MediaPlayer Foreground.(MPFG)");
 			// The raw reply is returned without any mapping.
-			string response = GetInformation("MPFG????", 200);
+			string response = GetInformation("MPFG????", ResponseLongtimeTimeouts);
 			if (string.IsNullOrEmpty(response))
 			{
 				throw new MyException.PanelException(Resources.DELIVER_MSG_DETAIL_ERROR_TELNET + "[MPFG]");
@@ -215,7 +215,7 @@ namespace FTPContentDistributor.Control.SignageModels
 		{
 			string command = MakeCommand("POWR0000", state);
 			DeveloperLogger.Debug(string.Format("Start set power state.({0})", command));
-			string response = SetInformation(command, 200);
+			string response = SetInformation(command, ResponseLongtimeTimeouts);
 			if (response.IndexOf(TelnetStatusOk) < 0)
 			{
 				DeveloperLogger.Debug(string.Format("Error set power state.({0})", response));
@@ -235,7 +235,7 @@ namespace FTPContentDistributor.Control.SignageModels
 		{
 			string command = MakeCommand("INPS0000", mode);
 			DeveloperLogger.Debug(string.Format("Start set input mode.({0})", command));
-			string response = SetInformation(command, 200);
+			string response = SetInformation(command, ResponseLongtimeTimeouts);
 			if (response.IndexOf(TelnetStatusOk) < 0)
 			{
 				throw new MyException.PanelException(string.Format("{0}[{1}]", Resources.DELIVER_MSG_DETAIL_ERROR_INPUT_CHANGE, mode));
@@ -253,14 +253,14 @@ namespace FTPContentDistributor.Control.SignageModels
 		{
 			DeveloperLogger.Debug("Get machine name.(MPGP????)");
 			// An empty reply throws with the generic telnet error tagged "[MPGP]".
-			string machineName = GetInformation("MPGP????", 200);
-			if (string.IsNullOrEmpty(machineName))
+			string playType = GetInformation("MPGP????", ResponseLongtimeTimeouts);
+			if (string.IsNullOrEmpty(playType))
 			{
 				throw new MyException.PanelException(Resources.DELIVER_MSG_DETAIL_ERROR_TELNET + "[MPGP]");
 			}
-			DeveloperLogger.Debug("Delivery panel name:" + machineName);
+			DeveloperLogger.Debug("Delivery panel name:" + playType);
 
-			return machineName;
+			return playType;
 		}
 
 
@@ -273,7 +273,7 @@ namespace FTPContentDistributor.Control.SignageModels
 			// the reply lacks TelnetStatusOk.
 			string command = MakeCommand("MPLK0000", "1");
 			DeveloperLogger.Debug(string.Format("Start lock media player. ({0})", command));
-			string response = SetInformation(command, 200);
+			string response = SetInformation(command, ResponseLongtimeTimeouts);
 			if (response.IndexOf(TelnetStatusOk) < 0)
 			{
 				DeveloperLogger.Debug(string.Format("Failed to lock media player. = {0}", response));
@@ -290,7 +290,7 @@ namespace FTPContentDistributor.Control.SignageModels
 			// A failed stop throws with the generic telnet error tagged "[MPST]".
 			string command = MakeCommand("MPST0000", "1");
 			DeveloperLogger.Debug(string.Format("Start stop media player. ({0})", command));
-			string response = SetInformation(command, 200);
+			string response = SetInformation(command, ResponseLongtimeTimeouts);
 			if (response.IndexOf(TelnetStatusOk) < 0)
 			{
 				DeveloperLogger.Debug(string.Format("Failed to stop media player. = {0}", response));
@@ -307,7 +307,7 @@ namespace FTPContentDistributor.Control.SignageModels
 			// A failed start throws with the generic telnet error tagged "[MPPL]".
 			string command = MakeCommand("MPPL0000", "1");
 			DeveloperLogger.Debug(string.Format("Start start media player. ({0})", command));
-			string response = SetInformation(command, 200);
+			string response = SetInformation(command, ResponseLongtimeTimeouts);
 			if (response.IndexOf(TelnetStatusOk) < 0)
 			{
 				DeveloperLogger.Debug(string.Format("Failed to start media player. = {0}", response));
@@ -324,7 +324,7 @@ namespace FTPContentDistributor.Control.SignageModels
 			// A failed unlock throws with the generic telnet error tagged "[MPUL]".
 			string command = MakeCommand("MPUL0000", "1");
 			DeveloperLogger.Debug(string.Format("Start unlock media player. ({0})", command));
-			string response = SetInformation(command, 200);
+			string response = SetInformation(command, ResponseLongtimeTimeouts);
 			if (response.IndexOf(TelnetStatusOk) < 0)
 			{
 				DeveloperLogger.Debug(string.Format("Failed to unlock media player. = {0}", response));
@@ -341,7 +341,7 @@ namespace FTPContentDistributor.Control.SignageModels
 			DeveloperLogger.Debug(string.Format("Telnet Close.(QUIT)"));
 			// Dispose in Woods calls this override, so Topaz logs out with "QUIT" instead of
 			// "BYE".
-			GetInformation("QUIT", 200);
+			GetInformation("QUIT", ResponseLongtimeTimeouts);
 		}
 	}
 }

@@ -43,7 +43,7 @@ namespace FTPContentDistributor.Control.SignageModels
 
 			// The value read here is returned even when the mode is changed below, so callers get
 			// the mode as it was before this call.
-			string response = GetInformation("ATPL????", 200) ;
+			string response = GetInformation("ATPL????", ResponseLongtimeTimeouts) ;
 
 			// 自動再生モードの確認
 			if (string.IsNullOrEmpty(response))
@@ -71,7 +71,7 @@ namespace FTPContentDistributor.Control.SignageModels
 
 				// Success means the reply contains TelnetStatusOk anywhere. Any other reply raises
 				// a PanelException.
-				response = SetInformation(command, 200);
+				response = SetInformation(command, ResponseLongtimeTimeouts);
 				if(response.IndexOf(TelnetStatusOk) < 0)
 				{
 					// The message depends on the reply. A reply of exactly "0" gets the JPEG text
@@ -91,7 +91,7 @@ namespace FTPContentDistributor.Control.SignageModels
 		{
 			DeveloperLogger.Debug(string.Format("Start get power state.(POWR????)"));
 			// An empty reply throws, so a non-empty return is always the panel's raw power value.
-			string response = GetInformation("POWR????", 200);
+			string response = GetInformation("POWR????", ResponseLongtimeTimeouts);
 			if (string.IsNullOrEmpty(response))
 			{
 				throw new MyException.PanelException(Resources.DELIVER_MSG_DETAIL_ERROR_GET_DATA_POWER);
@@ -108,7 +108,7 @@ namespace FTPContentDistributor.Control.SignageModels
 		public override string GetInputMode()
 		{
 			DeveloperLogger.Debug(string.Format("Start get input mode.(INPS????)"));
-			string response = GetInformation("INPS????", 200);
+			string response = GetInformation("INPS????", ResponseLongtimeTimeouts);
 			if (string.IsNullOrEmpty(response))
 			{
 				throw new MyException.PanelException(Resources.DELIVER_MSG_DETAIL_ERROR_GET_DATA_INPUT);
@@ -126,7 +126,7 @@ namespace FTPContentDistributor.Control.SignageModels
 		{
 			DeveloperLogger.Debug(string.Format("Start get FTP on/off(FCHE????)"));
 			// Colorado2 and Topaz use this reply in CheckFtpSupport and compare it with "1".
-			string response = GetInformation("FCHE????", 200);
+			string response = GetInformation("FCHE????", ResponseLongtimeTimeouts);
 			if (string.IsNullOrEmpty(response))
 			{
 				throw new MyException.PanelException(Resources.DELIVER_MSG_DETAIL_ERROR_GET_DATA_FTP_ONOFF);
@@ -145,7 +145,7 @@ namespace FTPContentDistributor.Control.SignageModels
 			DeveloperLogger.Debug(string.Format("Start get firmware version.(FMVR????)"));
 			// Unlike the other getters, an empty or null reply is logged and returned without
 			// throwing.
-			string firmVersion = GetInformation("FMVR????", 200);
+			string firmVersion = GetInformation("FMVR????", ResponseLongtimeTimeouts);
 			DeveloperLogger.Debug(string.Format("firmware version got. >> ({0})", firmVersion));
 
 			return firmVersion;
@@ -168,7 +168,7 @@ namespace FTPContentDistributor.Control.SignageModels
 			// メディアプレイヤーを再起動させる
 			string command = MakeCommand("MPRS    ", "1");
 			DeveloperLogger.Debug(string.Format("Start reset media player. ({0})", command));
-			string response = SetInformation(command, 200);
+			string response = SetInformation(command, ResponseLongtimeTimeouts);
 			if (response.IndexOf(TelnetStatusOk) < 0)
 			{
 				DeveloperLogger.Debug(string.Format("Failed to reset media player. = {0}", response));
@@ -196,7 +196,7 @@ namespace FTPContentDistributor.Control.SignageModels
 			// Colorado2 replaces this prefix with "POWR0100" when state is "1".
 			string command = MakeCommand("POWR0000", state);
 			DeveloperLogger.Debug(string.Format("Start set power state.({0})", command));
-			string response = SetInformation(command, 200);
+			string response = SetInformation(command, ResponseLongtimeTimeouts);
 			if (response.IndexOf(TelnetStatusOk) < 0)
 			{
 				DeveloperLogger.Debug(string.Format("Error set power state.({0})", response));
@@ -216,7 +216,7 @@ namespace FTPContentDistributor.Control.SignageModels
 		{
 			string command = MakeCommand("INPS    ", mode);
 			DeveloperLogger.Debug(string.Format("Start set input mode.({0})", command));
-			string response = SetInformation(command, 200);
+			string response = SetInformation(command, ResponseLongtimeTimeouts);
 			if (response.IndexOf(TelnetStatusOk) < 0)
 			{
 				throw new MyException.PanelException(string.Format("{0}[{1}]", Resources.DELIVER_MSG_DETAIL_ERROR_INPUT_CHANGE, mode));
@@ -246,7 +246,7 @@ namespace FTPContentDistributor.Control.SignageModels
 			// a year ending 24 gives "2403051407". Seconds are dropped.
 			string command = MakeCommand("DATE          ", date.ToString("yyMMddHHmm"));
             DeveloperLogger.Debug(string.Format("Start set date.({0})", command));
-            string response = SetInformation(command, 200);
+            string response = SetInformation(command, ResponseLongtimeTimeouts);
 
 			// A reply with TelnetStatusERR is also accepted. Only a reply that holds neither OK
 			// nor ERR is treated as a failure.
@@ -265,7 +265,7 @@ namespace FTPContentDistributor.Control.SignageModels
 		{
 			DeveloperLogger.Debug(string.Format("Telnet Close.(BYE)"));
 			// Subclasses can replace the logout word. Topaz sends "QUIT" instead of "BYE".
-			GetInformation("BYE", 200);
+			GetInformation("BYE", ResponseLongtimeTimeouts);
 		}
 
 		/// <summary>
