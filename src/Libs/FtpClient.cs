@@ -50,18 +50,18 @@ namespace FTPContentDistributor.Libs
         public FtpStatusCode DeleteFile(string fileName)
         {
             string destPath=string.Empty;
-            string[] tmp=fileName.TrimStart('/').Split('/');
+            string[] segments=fileName.TrimStart('/').Split('/');
 
             // A path that starts with a folder of uri, as a full-path listing gives, keeps only its
             // file name.
-            if (tmp.Length > 1 && (uri + "/").Contains("/" + tmp[0] + "/"))
+            if (segments.Length > 1 && (uri + "/").Contains("/" + segments[0] + "/"))
             {
                 fileName = fileName.Substring(fileName.LastIndexOf('/') + 1);
-                destPath = combine(uri, fileName).ToString(); ;
+                destPath = combine(uri, fileName);
             }
             else
             {
-                destPath = combine(uri, fileName).ToString();
+                destPath = combine(uri, fileName);
             }
              DeveloperLogger.Debug(string.Format("FTP Delete File ({0})", "DELE"));
              FtpWebRequest request = createRequest(destPath, WebRequestMethods.Ftp.DeleteFile);
@@ -231,7 +231,7 @@ namespace FTPContentDistributor.Libs
             {
                 aUri = new Uri(aUri.ToString().Replace("#", Uri.HexEscape('#')));
             }
-            FtpWebRequest request = createRequest(aUri.AbsoluteUri.ToString(), WebRequestMethods.Ftp.Rename);
+            FtpWebRequest request = createRequest(aUri.AbsoluteUri, WebRequestMethods.Ftp.Rename);
             DeveloperLogger.Debug(string.Format("Start FTP Rename:{0}", WebRequestMethods.Ftp.Rename));
             // RenameTo takes a bare name or path on the server, not a full URI.
             request.RenameTo = newName;
@@ -246,7 +246,7 @@ namespace FTPContentDistributor.Libs
                 newUri = new Uri(newUri.ToString().Replace("#", Uri.HexEscape('#')));
             }
 
-            FtpWebRequest request = createRequest(newUri.AbsoluteUri.ToString(), WebRequestMethods.Ftp.UploadFile);
+            FtpWebRequest request = createRequest(newUri.AbsoluteUri, WebRequestMethods.Ftp.UploadFile);
             request.Timeout = ApplicationConfig.FtpStreamWriteTimeout;//イベント開始まで
             request.ReadWriteTimeout = ApplicationConfig.FtpStreamWriteTimeout;//各チャンク毎のタイムアウト時間
 
@@ -305,18 +305,18 @@ namespace FTPContentDistributor.Libs
             // URI.
             using (FtpWebResponse response = (FtpWebResponse)request.GetResponse())
             {
-                return Path.GetFileName(response.ResponseUri.ToString()); ;
+                return Path.GetFileName(response.ResponseUri.ToString());
             }
         }
 
         public bool Login()
         {
             FtpWebRequest request = createRequest(WebRequestMethods.Ftp.PrintWorkingDirectory);
-            FtpStatusCode reskult =  getStatusDescription(request);
+            FtpStatusCode status =  getStatusDescription(request);
             DeveloperLogger.Debug(string.Format("Start FTP Print Working Directory:{0}", WebRequestMethods.Ftp.PrintWorkingDirectory));
             // Success is taken to be reply code 257 to PWD, which FtpStatusCode names
             // PathnameCreated.
-            if (reskult != FtpStatusCode.PathnameCreated)
+            if (status != FtpStatusCode.PathnameCreated)
                 return false;
             return true;
         }
@@ -326,9 +326,9 @@ namespace FTPContentDistributor.Libs
             // With KeepAlive off, this last request closes the connection when it finishes.
             KeepAlive = false;
             FtpWebRequest request = createRequest(WebRequestMethods.Ftp.PrintWorkingDirectory);
-            FtpStatusCode reskult = getStatusDescription(request);
+            FtpStatusCode status = getStatusDescription(request);
             DeveloperLogger.Debug(string.Format("Start FTP Print Working Directory:{0}", WebRequestMethods.Ftp.PrintWorkingDirectory));
-            if (reskult != FtpStatusCode.PathnameCreated)
+            if (status != FtpStatusCode.PathnameCreated)
                 return false;
             return true;
         }
@@ -353,15 +353,15 @@ namespace FTPContentDistributor.Libs
         private FtpWebRequest createRequest(string uri, string method)
         {
              // Throws UriFormatException before the try block on a malformed string.
-             var request = new Uri(uri);
-            if (request.ToString().Contains("#"))
+             var requestUri = new Uri(uri);
+            if (requestUri.ToString().Contains("#"))
             {
-                request = new Uri(request.ToString().Replace("#", Uri.HexEscape('#')));
+                requestUri = new Uri(requestUri.ToString().Replace("#", Uri.HexEscape('#')));
             }
               
             try
             {
-                FtpWebRequest result = (FtpWebRequest)WebRequest.Create(request);
+                FtpWebRequest result = (FtpWebRequest)WebRequest.Create(requestUri);
                 result.Credentials = new NetworkCredential(userName, password);
                 result.Method = method;
                 result.KeepAlive = KeepAlive;

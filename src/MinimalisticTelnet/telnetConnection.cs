@@ -282,12 +282,12 @@ namespace MinimalisticTelnet
                 Thread.Sleep(100);
             }
 
-            string str = (result == true) ? "Success" : "Fail";
+            string resultText = (result == true) ? "Success" : "Fail";
 
             string endStr = EndString.Replace("\r\n", "\\r\\n");
             string strRet = strReturn.Replace("\r\n", "\\r\\n");
 
-            DeveloperLogger.Debug(string.Format("GetTelnetReturn finish, result = {0}, retrycount = {1}, EndString = {2}, strReturn = {3}", str, retryCount, endStr, strRet));
+            DeveloperLogger.Debug(string.Format("GetTelnetReturn finish, result = {0}, retrycount = {1}, EndString = {2}, strReturn = {3}", resultText, retryCount, endStr, strRet));
 
             return result;
         }

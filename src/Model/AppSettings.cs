@@ -119,7 +119,7 @@ namespace FTPContentDistributor.Model
         {
             try
             {
-                object obj = null;
+                object result = null;
 
                 if (type == null || inputPath == null)
                 {
@@ -131,10 +131,10 @@ namespace FTPContentDistributor.Model
                 using (StreamReader sr = new StreamReader(inputPath, new UTF8Encoding(false)))
                 {
                     XmlSerializer serializer = new XmlSerializer(type);
-                    obj = serializer.Deserialize(sr);
+                    result = serializer.Deserialize(sr);
                 }
 
-                return obj;
+                return result;
             }
             catch
             {

@@ -637,7 +637,7 @@ namespace FTPContentDistributor.Model
                                     {
                                         if (SignagePreControl(telnet, ftp, powerState, inputMode, MachieName, reserveData.nPlayFolder))
                                         {
-                                            // In the shown code SignagePreControl always returns
+                                            // SignagePreControl currently always returns
                                             // true. Autoplay is therefore always sent: ON for
                                             // picture lists and OFF for every other kind.
                                             telnet.SetAutoplayMode((contentsData.Kind == ContentsList.KIND_JPG) ? Base.ATPL_JPG : Base.ATPL_WMV);
@@ -762,7 +762,7 @@ namespace FTPContentDistributor.Model
 						// restores the power state.
 						System.Threading.Thread.Sleep(2000);
 
-						// In the shown code WaitPowerOn always returns true, so the restore
+						// WaitPowerOn currently always returns true, so the restore
 						// session is always opened.
 						if (WaitPowerOn(deliverPanelData))
 						{

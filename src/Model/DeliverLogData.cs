@@ -92,7 +92,6 @@ namespace FTPContentDistributor.Model
         public string DateStr {
             get
             {
-                var dummy = this.Date;
                 // Fixed 24-hour pattern, e.g. 2 Mar 2024 14:05:09 gives "2024/03/02 14:05:09"; the
                 // slashes follow the current culture's date separator.
                 return Date.ToString("yyyy/MM/dd HH:mm:ss");

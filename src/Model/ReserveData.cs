@@ -764,7 +764,7 @@ namespace FTPContentDistributor.Model
             this.ContentsListId = contentsListId;
             // VersionType follows the application's current mode, not the source data. A reserve
             // built or copied in Colorado2 mode always gets SDF, otherwise SDFv2.
-            if ((int)ApplicationConfig.CurrentModeType == (int)ApplicationConfig.ModeType.Colorado2)
+            if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Colorado2)
             {
                 this.VersionType = (int)DeliverPanelVersionType.SDF;
             }
@@ -835,28 +835,28 @@ namespace FTPContentDistributor.Model
                 // Lock-free subscribe: the combined delegate is swapped in only if no other thread
                 // changed the handler since it was read, otherwise the loop retries with the newer
                 // value.
-                PropertyChangedEventHandler handler = this.propertyChangedHandler;
-                PropertyChangedEventHandler eventHandler;
+                PropertyChangedEventHandler current = this.propertyChangedHandler;
+                PropertyChangedEventHandler expected;
                 do
                 {
-                    eventHandler = handler;
-                    PropertyChangedEventHandler handler2 = (PropertyChangedEventHandler)Delegate.Combine(eventHandler, value);
-                    handler = Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this.propertyChangedHandler, handler2, eventHandler);
+                    expected = current;
+                    PropertyChangedEventHandler combined = (PropertyChangedEventHandler)Delegate.Combine(expected, value);
+                    current = Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this.propertyChangedHandler, combined, expected);
                 }
-                while (handler != eventHandler);
+                while (current != expected);
             }
             remove
             {
                 // Same compare-and-swap retry as add, using Delegate.Remove.
-                PropertyChangedEventHandler handler = this.propertyChangedHandler;
-                PropertyChangedEventHandler eventHandler;
+                PropertyChangedEventHandler current = this.propertyChangedHandler;
+                PropertyChangedEventHandler expected;
                 do
                 {
-                    eventHandler = handler;
-                    PropertyChangedEventHandler handler2 = (PropertyChangedEventHandler)Delegate.Remove(eventHandler, value);
-                    handler = Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this.propertyChangedHandler, handler2, eventHandler);
+                    expected = current;
+                    PropertyChangedEventHandler remaining = (PropertyChangedEventHandler)Delegate.Remove(expected, value);
+                    current = Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this.propertyChangedHandler, remaining, expected);
                 }
-                while (handler != eventHandler);
+                while (current != expected);
             }
         }
 
@@ -886,7 +886,7 @@ namespace FTPContentDistributor.Model
             this.No = data.No;
             // As in the constructor, VersionType is taken from the current mode, and
             // data.VersionType is ignored.
-            if ((int)ApplicationConfig.CurrentModeType == (int)ApplicationConfig.ModeType.Colorado2)
+            if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Colorado2)
             {
                 this.VersionType = (int)DeliverPanelVersionType.SDF;
             }
