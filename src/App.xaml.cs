@@ -24,7 +24,7 @@ namespace FTPContentDistributor
     {
         private static Mutex mutex;
         private static bool mutexGot; 
-        private static IpcServerChannel ClientChannel;
+        private static IpcServerChannel ServerChannel;
 
         public App()
         {
@@ -108,8 +108,8 @@ namespace FTPContentDistributor
             MutexSecurity mutexSecurity = new MutexSecurity();
             // Everyone gets Synchronize and Modify, so a copy started under another account can
             // still open and wait on the mutex.
-            MutexAccessRule ma = new MutexAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), MutexRights.Synchronize | MutexRights.Modify, AccessControlType.Allow);
-            mutexSecurity.AddAccessRule(ma);
+            MutexAccessRule accessRule = new MutexAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), MutexRights.Synchronize | MutexRights.Modify, AccessControlType.Allow);
+            mutexSecurity.AddAccessRule(accessRule);
 
             // The Global prefix makes the name span all sessions, so only one copy runs per
             // machine.
@@ -125,8 +125,8 @@ namespace FTPContentDistributor
             {
                 // Only the first copy can register this port name. In a later copy this throws and
                 // is logged, and the later copy then acts only as a client.
-                ClientChannel = new IpcServerChannel("E38C5875-9C54-4e2c-BFDC-6656A4120577");
-                ChannelServices.RegisterChannel(ClientChannel, true);
+                ServerChannel = new IpcServerChannel("E38C5875-9C54-4e2c-BFDC-6656A4120577");
+                ChannelServices.RegisterChannel(ServerChannel, true);
                 RemotingServices.Marshal(new Handler(), "handler", typeof(Handler));
             }
             catch (Exception ex)
@@ -159,8 +159,8 @@ namespace FTPContentDistributor
                 DeveloperLogger.Debug(string.Format("User Name : {0}", UserName));
 
                 // Check IP Address
-                string localhost = System.Net.Dns.GetHostName();
-                System.Net.IPAddress[] IpAddress = System.Net.Dns.GetHostAddresses(localhost);
+                string hostName = System.Net.Dns.GetHostName();
+                System.Net.IPAddress[] IpAddress = System.Net.Dns.GetHostAddresses(hostName);
                 foreach (System.Net.IPAddress address in IpAddress)
                 {
                     if (address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
@@ -198,10 +198,10 @@ namespace FTPContentDistributor
             }
 
             //Check arguments
-            foreach (string args in e.Args)
+            foreach (string arg in e.Args)
             {
                 //Reset: to display first time
-                if (args == "-Reset")
+                if (arg == "-Reset")
                 {
                     SettingData data = SettingManager.GetInstance().GetData(false);
                     data.StartupNoticeWindowNotDisplay = false;
@@ -211,7 +211,7 @@ namespace FTPContentDistributor
                     return;
                 }
                 //Startup: Reboot without ContentDistributor or when "LogON".
-                if (args == "-Startup")
+                if (arg == "-Startup")
                 {
                     bool startupwhenlogon = SettingManager.GetInstance().GetData(false).StartupWhenLogOn;
                     if (!startupwhenlogon)
@@ -274,21 +274,21 @@ namespace FTPContentDistributor
                     // The two models use different letter case for this name.
                     FTPContentDistributor.View.DeliverSettingDialog.FileNameUri = "autoplay";
 
-                    MainWindow window1 = new MainWindow();
-                    window1.SetSize(settingData.WindowWidth, settingData.WindowHeight);
-                    window1.WindowState = MainWindowState(settingData.WindowResize);
-                    window1.WindowStartupLocation = WindowStartupLocation.CenterScreen;
-                    window1.Show();
+                    MainWindow colorado2Window = new MainWindow();
+                    colorado2Window.SetSize(settingData.WindowWidth, settingData.WindowHeight);
+                    colorado2Window.WindowState = MainWindowState(settingData.WindowResize);
+                    colorado2Window.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+                    colorado2Window.Show();
                     break;
                 case 2:
                     ApplicationConfig.CurrentModeType = ApplicationConfig.ModeType.Topaz;
                     FTPContentDistributor.View.DeliverSettingDialog.FileNameUri = "AutoPlay";
 
-                    MainWindow window2 = new MainWindow();
-                    window2.SetSize(settingData.WindowWidth, settingData.WindowHeight);
-                    window2.WindowState = MainWindowState(settingData.WindowResize);
-                    window2.WindowStartupLocation = WindowStartupLocation.CenterScreen;
-                    window2.Show();
+                    MainWindow topazWindow = new MainWindow();
+                    topazWindow.SetSize(settingData.WindowWidth, settingData.WindowHeight);
+                    topazWindow.WindowState = MainWindowState(settingData.WindowResize);
+                    topazWindow.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+                    topazWindow.Show();
                     break;
                 default:
                     VersionSettingWindow versionWindow = new VersionSettingWindow(settingData.WindowWidth, settingData.WindowHeight);
@@ -319,9 +319,9 @@ namespace FTPContentDistributor
                     }
                     mutex.Close();
                 }
-                if (ClientChannel != null)
+                if (ServerChannel != null)
                 {
-                    ChannelServices.UnregisterChannel(ClientChannel);
+                    ChannelServices.UnregisterChannel(ServerChannel);
                 }
             }
             catch

@@ -125,7 +125,7 @@ namespace FTPContentDistributor.Util
                 while (true)
                 {
                     using (var con = new SQLiteConnection(GetConnectionName()))
-                    using (var tag = con.OpenAndReturn())
+                    using (var openedConnection = con.OpenAndReturn())
                     {
                         int prevVersion = GetDatabaseVersion(con);
                         if (prevVersion < DatabaseVersion)

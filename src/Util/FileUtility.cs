@@ -237,8 +237,7 @@ namespace FTPContentDistributor.Util
             foreach (char invalidChar in invalidChars)
             {
                 // Characters are removed, not replaced. Separators are invalid too, so
-                // "dir\a?b.jpg" becomes "dira b.jpg" without the space, i.e. "diraab.jpg" minus
-                // the '?': "dirab.jpg".
+                // "dir\a?b.jpg" becomes "dirab.jpg".
                 fileName = fileName.Replace(invalidChar.ToString(), "");
             }
 

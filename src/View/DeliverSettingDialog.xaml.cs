@@ -66,8 +66,8 @@ namespace FTPContentDistributor.View
                     // that succeeded in one of those earlier deliveries is drawn in dark gray.
                     if (null != ResultsList && LogDatas.Count > ResultsList.Count)
                     {
-                        List<Model.DeliverLogData> tmp = LogDatas.GetRange(ResultsList.Count, LogDatas.Count - ResultsList.Count).FindAll(x => (x.DeliverPanelId == this.Id && x.Success));
-                        if (null != tmp && tmp.Count > 0)
+                        List<Model.DeliverLogData> earlierSuccesses = LogDatas.GetRange(ResultsList.Count, LogDatas.Count - ResultsList.Count).FindAll(x => (x.DeliverPanelId == this.Id && x.Success));
+                        if (null != earlierSuccesses && earlierSuccesses.Count > 0)
                             return new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.DarkGray);
                     }
                     return new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.Black);
@@ -131,36 +131,36 @@ namespace FTPContentDistributor.View
             // reads it, which means the latest dialog's result decides the gray coloring.
             ResultsList = result;
 
-            Model.ContentsList cl = Control.ContentsListManager.GetInstance().GetContentsList(reserveData.ContentsListId);
-            if (null != cl)
+            Model.ContentsList contentsList = Control.ContentsListManager.GetInstance().GetContentsList(reserveData.ContentsListId);
+            if (null != contentsList)
             {
-                if (cl.Kind == 2)
+                if (contentsList.Kind == Model.ContentsList.KIND_WMV)
                     Image_ContentsListKind.Source = Util.ImageUtility.ConvertBitmapToBitmapSource(Properties.Resources.wmv_n);
-                else if (cl.Kind == 1)
+                else if (contentsList.Kind == Model.ContentsList.KIND_JPG)
                     Image_ContentsListKind.Source = Util.ImageUtility.ConvertBitmapToBitmapSource(Properties.Resources.jpg_n);
                 else
                     Image_ContentsListKind.Source = Util.ImageUtility.ConvertBitmapToBitmapSource(Properties.Resources.error);
 
-                TextBlock_ContentsListName.Text = string.Format("{0}", cl.Name);
+                TextBlock_ContentsListName.Text = string.Format("{0}", contentsList.Name);
             }
 
-            foreach (Model.DeliverPanelData p in Control.DeliverPanelManager.GetInstance().GetAllList(false))
+            foreach (Model.DeliverPanelData panel in Control.DeliverPanelManager.GetInstance().GetAllList(false))
             {
-                bool isChecked = reserveData.PanelIds.Contains(p.Id.Value);
+                bool isChecked = reserveData.PanelIds.Contains(panel.Id.Value);
                 string resultStr = string.Empty;
                 bool isEnabled = false;
                 // A panel can only be selected when its VersionType matches the current mode: 2 in
                 // Topaz mode, 1 otherwise.
                 if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Topaz)
                 {
-                    if (p.VersionType == 2)
+                    if (panel.VersionType == (int)Model.DeliverPanelVersionType.SDFv2)
                         isEnabled = true;
                     else
                         isEnabled = false;
                 }
                 else
                 {
-                    if (p.VersionType == 1)
+                    if (panel.VersionType == (int)Model.DeliverPanelVersionType.SDF)
                         isEnabled = true;
                     else
                         isEnabled = false;
@@ -169,11 +169,11 @@ namespace FTPContentDistributor.View
                 if (null != result)
                 {
                     resultStr = string.Empty;
-                    var term = result.Find(x => x.DeliverPanelId == p.Id);
-                    if (null != term)
+                    var panelResult = result.Find(x => x.DeliverPanelId == panel.Id);
+                    if (null != panelResult)
                     {
-                        resultStr = term.Result;
-                        if (term.Success)
+                        resultStr = panelResult.Result;
+                        if (panelResult.Success)
                         {
                             // A panel that already succeeded is unchecked so that a redelivery
                             // does not send to it again. The play folder is locked so a resend
@@ -188,11 +188,11 @@ namespace FTPContentDistributor.View
                         // from an earlier delivery is used instead. LogDatas does not yet include
                         // the current result at this point, because the current result is inserted
                         // after the loop.
-                        var term2 = LogDatas.FindAll(x => x.DeliverPanelId == p.Id && x.Success);
-                        if (null != term2 && term2.Count > 0)
+                        var earlierSuccesses = LogDatas.FindAll(x => x.DeliverPanelId == panel.Id && x.Success);
+                        if (null != earlierSuccesses && earlierSuccesses.Count > 0)
                         {
                             // LogDatas is newest first, so the first match is the latest success.
-                            resultStr = term2[0].Result;
+                            resultStr = earlierSuccesses[0].Result;
                             isChecked = false;
                             FilePlayType.IsEnabled = false;
                         }
@@ -205,11 +205,11 @@ namespace FTPContentDistributor.View
                 if (null != result && string.IsNullOrEmpty(resultStr) && !isChecked )
                     continue;
                 
-                PanelInfo pi = new PanelInfo(p.Id.Value, p.Name, isChecked, resultStr, isEnabled);
+                PanelInfo panelInfo = new PanelInfo(panel.Id.Value, panel.Name, isChecked, resultStr, isEnabled);
                 // The handler is attached after construction. From here on, every change to
                 // IsChecked adds or removes the panel id in ReserveData.PanelIds.
-                pi.PanelCheckChanged += Panel_CheckChanged;
-                PanelList.Add(pi);
+                panelInfo.PanelCheckChanged += Panel_CheckChanged;
+                PanelList.Add(panelInfo);
             }
             // The current result must be inserted only after the loop. That keeps the
             // earlier-delivery lookup above and the ForegroundColor range from seeing the current
@@ -338,12 +338,12 @@ namespace FTPContentDistributor.View
             Model.ReserveData data = this.DataContext as Model.ReserveData;
             if (null != LogDatas)
             {
-                foreach (var ld in LogDatas)
+                foreach (var logData in LogDatas)
                 {
                     // Panels that succeeded in any delivery recorded in LogDatas are removed. Only
                     // the failed or untried panels are resent.
-                    if (ld.Success)
-                        data.PanelIds.Remove(ld.DeliverPanelId);
+                    if (logData.Success)
+                        data.PanelIds.Remove(logData.DeliverPanelId);
                 }
             }
             data.IsReDeliver = true;

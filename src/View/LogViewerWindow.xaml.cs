@@ -88,19 +88,19 @@ namespace FTPContentDistributor.View
             LogList.ItemsSource = logDatas;
 
             // Set HEADER string hides
-            string hideResultString = string.Empty;
+            string hiddenColumnHeader = string.Empty;
             // Reserve and Deliver modes both hide the Reserve column. Panel mode hides the Panel
             // column instead.
             if (DisplayMode == Mode.Reserve)
             {
                 Label_Title.Content = Properties.Resources.LOG_VIEWER_WINDOW_TITLE_RESERVE;
-                hideResultString = Properties.Resources.LOG_VIEWER_HEADER_RESERVE;
+                hiddenColumnHeader = Properties.Resources.LOG_VIEWER_HEADER_RESERVE;
             }
             else if (DisplayMode == Mode.Panel)
             {
                 Label_Title.Content = Properties.Resources.LOG_VIEWER_WINDOW_TITLE_PANEL;
                 Label_Title.Background = new System.Windows.Media.SolidColorBrush(PanelLogModeTitleColor);
-                hideResultString = Properties.Resources.LOG_VIEWER_HEADER_PANEL;
+                hiddenColumnHeader = Properties.Resources.LOG_VIEWER_HEADER_PANEL;
 
                 // Set Reserve column and Result column width in case of panel log mode
                 foreach (var column in LogList.Columns)
@@ -122,7 +122,7 @@ namespace FTPContentDistributor.View
             else if (DisplayMode == Mode.Deliver)
             {
                 Label_Title.Content = Properties.Resources.LOG_VIEWER_WINDOW_TITLE_DELIVER;
-                hideResultString = Properties.Resources.LOG_VIEWER_HEADER_RESERVE;
+                hiddenColumnHeader = Properties.Resources.LOG_VIEWER_HEADER_RESERVE;
             }
 
             // Set the display/hide by subject
@@ -138,9 +138,9 @@ namespace FTPContentDistributor.View
             // Hide columns
             foreach (var column in LogList.Columns)
             {
-                // Only columns whose header equals hideResultString are collapsed. If none
+                // Only columns whose header equals hiddenColumnHeader are collapsed. If none
                 // matches, every column stays visible.
-                if (column.Header.ToString() == hideResultString)
+                if (column.Header.ToString() == hiddenColumnHeader)
                 {
                     column.Visibility = Visibility.Collapsed;
                 }

@@ -86,27 +86,27 @@ namespace FTPContentDistributor.View
                 // Only an address with exactly four dot-separated parts is split into the boxes;
                 // anything else leaves all four empty, so pressing OK without filling them stores
                 // an empty address and the required check then fails.
-                string[] array = displayPanelData.IpAddress.Split('.');
-                if (array.Length == 4)
+                string[] addressParts = displayPanelData.IpAddress.Split('.');
+                if (addressParts.Length == 4)
                 {
-                    TextBox_IpAddres_1.Text = array[0];
-                    TextBox_IpAddres_2.Text = array[1];
-                    TextBox_IpAddres_3.Text = array[2];
-                    TextBox_IpAddres_4.Text = array[3];
+                    TextBox_IpAddres_1.Text = addressParts[0];
+                    TextBox_IpAddres_2.Text = addressParts[1];
+                    TextBox_IpAddres_3.Text = addressParts[2];
+                    TextBox_IpAddres_4.Text = addressParts[3];
                 }
             }
 
             if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Colorado2)
             {
                 FtpProt.IsEnabled = false;
-                // Standard mode always forces port 21 and locks the port box, overriding any saved
+                // Colorado2 mode always forces port 21 and locks the port box, overriding any saved
                 // value.
                 displayPanelData.FtpPort = 21;
                 FtpProt.Text = "21";
             }
             else
             {
-                // Outside Standard mode a saved port outside 1025 to 65535, including a null port,
+                // Outside Colorado2 mode a saved port outside 1025 to 65535, including a null port,
                 // is replaced by 2221.
                 if (displayPanelData.FtpPort <= 65535 && displayPanelData.FtpPort >= 1025)
                     FtpProt.Text = displayPanelData.FtpPort.ToString();
@@ -423,13 +423,13 @@ namespace FTPContentDistributor.View
         /// <summary>
         /// IPアドレスからMACアドレスを取得する
         /// </summary>
-        /// <param name="p_Id"></param>
+        /// <param name="p_IpAddress"></param>
         /// <returns></returns>
-        public static String GetMac(String p_Id)
+        public static String GetMac(String p_IpAddress)
         {
             //文字列をIPアドレスに変換
             System.Net.IPAddress tIpAddress;
-            if (!System.Net.IPAddress.TryParse(p_Id, out tIpAddress))
+            if (!System.Net.IPAddress.TryParse(p_IpAddress, out tIpAddress))
             {
                 // Text that does not parse as an IP address yields an empty string rather than an
                 // exception.

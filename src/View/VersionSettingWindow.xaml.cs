@@ -50,7 +50,7 @@ namespace FTPContentDistributor.View
             // The stored value is the reverse of the index order: Topaz saves 2 and Colorado2
             // saves 1. Startup reads it the same way, and 0 means no model yet, so the window is
             // asked for again.
-            int mode = 0;
+            int targetModel = 0;
 
             // SelectedValue is null when nothing is selected; Convert.ToString makes that an empty
             // string, so no model is set and the window stays open.
@@ -58,19 +58,19 @@ namespace FTPContentDistributor.View
             {
                 ApplicationConfig.CurrentModeType = ApplicationConfig.ModeType.Topaz;
                 DeliverSettingDialog.FileNameUri = "AutoPlay";
-                mode = 2;
+                targetModel = 2;
                 settingState = true;
             }
             else if (Convert.ToString(ComboBox_PowerControl_Version.SelectedValue).Equals(ApplicationConfig.ModelColorado2))
             {
                 ApplicationConfig.CurrentModeType = ApplicationConfig.ModeType.Colorado2;
                 DeliverSettingDialog.FileNameUri = "autoplay";
-                mode = 1;
+                targetModel = 1;
                 settingState = true;
             }
             else
             {
-                mode = 0;
+                targetModel = 0;
             }
 
             if (settingState)
@@ -79,7 +79,7 @@ namespace FTPContentDistributor.View
                 this.Hide();
                 SettingManager manager = SettingManager.GetInstance();
                 SettingData data = manager.GetData(false);
-                data.CurrentTargetModel = mode;
+                data.CurrentTargetModel = targetModel;
                 manager.Update(data);
 
                 MainWindow mainWindow = new MainWindow();

@@ -29,7 +29,7 @@ namespace FTPContentDistributor.ViewModel
             // The icon is stored even when it will be collapsed, so switching visibility later
             // needs no new image.
             KindImageSource = image;
-            // The mode is read once, here, so the icon shows only in the default mode, and a later
+            // The mode is read once, here, so the icon shows only in Colorado2 mode, and a later
             // mode change leaves this row's visibility as it was.
             if (Util.ApplicationConfig.CurrentModeType == Util.ApplicationConfig.ModeType.Colorado2)
             {

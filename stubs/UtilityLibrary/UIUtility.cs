@@ -30,21 +30,21 @@ namespace UtilityLibrary.UIUtility
             {
                 dialog.Description = this.Title;
                 dialog.SelectedPath = string.IsNullOrEmpty(this.InitialDirectory) ? this.DefaultDirectory : this.InitialDirectory;
-                var handle = new System.Windows.Forms.NativeWindow();
+                var ownerWindow = new System.Windows.Forms.NativeWindow();
                 if (this.owner != null)
                 {
-                    handle.AssignHandle(new WindowInteropHelper(this.owner).Handle);
+                    ownerWindow.AssignHandle(new WindowInteropHelper(this.owner).Handle);
                 }
                 try
                 {
-                    if (dialog.ShowDialog(handle) != System.Windows.Forms.DialogResult.OK)
+                    if (dialog.ShowDialog(ownerWindow) != System.Windows.Forms.DialogResult.OK)
                     {
                         return false;
                     }
                 }
                 finally
                 {
-                    handle.ReleaseHandle();
+                    ownerWindow.ReleaseHandle();
                 }
                 this.FileName = dialog.SelectedPath;
                 return true;
