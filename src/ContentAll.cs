@@ -8,7 +8,7 @@ namespace FTPContentDistributor
     class ContentAll
     {
         //コンテンツリスト情報
-        public ContentsList contentsLists;
+        public ContentsList contentsList;
         //コンテンツリストID
         public int? contentsListId;
         //ファイルパス

@@ -443,9 +443,9 @@ namespace FTPContentDistributor
 		/// </summary>
 		private void ContentsListViewItem_Drop(object sender, DragEventArgs e)
 		{
-			string fileName_J = string.Empty;
-			string fileName_W = string.Empty;
-			bool flag = false;
+			string allowedJpgExtension = string.Empty;
+			string allowedWmvExtension = string.Empty;
+			bool extensionRestricted = false;
 
 			ListViewItem item = sender as ListViewItem;
 			ContentsListViewModel model = item.Content as ContentsListViewModel;
@@ -455,11 +455,11 @@ namespace FTPContentDistributor
 			}
 			int? destContenstListId = model.Id;
 
-			if (((ContentsListViewModel)item.Content).IsEnabledState)
+			if (model.IsEnabledState)
 			{
 				// In Topaz mode, a list already used by a US version reservation accepts only
 				// files with the extension of its first file, or jpg or wmv when the list is
-				// empty; flag marks that this rule applies.
+				// empty; extensionRestricted marks that this rule applies.
 				if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Topaz)
 				{
 					ContentsList contentList = this.contentsListControl.GetContentsList(destContenstListId);
@@ -477,25 +477,25 @@ namespace FTPContentDistributor
 									string filepath_Ext = Path.GetExtension(contentList.filePathList[0]).ToLower();
 									if (filepath_Ext.Equals(".jpg"))
 									{
-										flag = true;
-										fileName_J = ".jpg";
+										extensionRestricted = true;
+										allowedJpgExtension = ".jpg";
 									}
 									else if (filepath_Ext.Equals(".jpeg"))
 									{
-										flag = true;
-										fileName_J = ".jpeg";
+										extensionRestricted = true;
+										allowedJpgExtension = ".jpeg";
 									}
 									else if (filepath_Ext.Equals(".wmv"))
 									{
-										flag = true;
-										fileName_W = ".wmv";
+										extensionRestricted = true;
+										allowedWmvExtension = ".wmv";
 									}
 								}
 								else
 								{
-									flag = true;
-									fileName_W = ".wmv";
-									fileName_J = ".jpg";
+									extensionRestricted = true;
+									allowedWmvExtension = ".wmv";
+									allowedJpgExtension = ".jpg";
 								}
 							}
 						}
@@ -505,30 +505,30 @@ namespace FTPContentDistributor
 				string[] files = e.Data.GetData(DataFormats.FileDrop) as string[];
 				if (files != null)
 				{
-					if (flag)
+					if (extensionRestricted)
 					{
-						int again = 0 ;
-						string checkcode= string.Empty;
+						int matchCount = 0 ;
+						string firstExtension= string.Empty;
 						// Counts files that share the first file's extension and match an allowed
 						// extension; the batch is accepted only if every file counts. For example
 						// with jpg allowed, 3 jpg files give 3 of 3 and pass, while 2 jpg and 1
 						// wmv give 2 of 3 and fail.
 						for (int i = 0; i < files.Length; i++)
 						{
-							checkcode = Path.GetExtension(files[0].ToLower());
-							if (checkcode.Equals(Path.GetExtension(files[i]).ToLower()))
+							firstExtension = Path.GetExtension(files[0].ToLower());
+							if (firstExtension.Equals(Path.GetExtension(files[i]).ToLower()))
 							{
-								if (fileName_J.Equals(Path.GetExtension(files[i]).ToLower()))
+								if (allowedJpgExtension.Equals(Path.GetExtension(files[i]).ToLower()))
 								{
-									again++;
+									matchCount++;
 								}
-								if (fileName_W.Equals(Path.GetExtension(files[i]).ToLower()))
+								if (allowedWmvExtension.Equals(Path.GetExtension(files[i]).ToLower()))
 								{
-									again++;
+									matchCount++;
 								}
 							}
 						}
-						if (again.Equals(files.Length))
+						if (matchCount.Equals(files.Length))
 						{
 							this.AddContentsFiles(item, destContenstListId, files);
 						}
@@ -583,30 +583,30 @@ namespace FTPContentDistributor
 
 									if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Topaz)
 									{
-										if (!flag)
+										if (!extensionRestricted)
 										{
 											this.AddContentsFiles(item, destContenstListId, files);
 										}
 										else
 										{
-											int again = 0;
-											string checkcode = string.Empty;
+											int matchCount = 0;
+											string firstExtension = string.Empty;
 											for (int i = 0; i < files.Length; i++)
 											{
-												checkcode = Path.GetExtension(files[0].ToLower());
-												if (checkcode.Equals(Path.GetExtension(files[i]).ToLower()))
+												firstExtension = Path.GetExtension(files[0].ToLower());
+												if (firstExtension.Equals(Path.GetExtension(files[i]).ToLower()))
 												{
-													if (fileName_J.Equals(Path.GetExtension(files[i]).ToLower()))
+													if (allowedJpgExtension.Equals(Path.GetExtension(files[i]).ToLower()))
 													{
-														again++;
+														matchCount++;
 													}
-													if (fileName_W.Equals(Path.GetExtension(files[i]).ToLower()))
+													if (allowedWmvExtension.Equals(Path.GetExtension(files[i]).ToLower()))
 													{
-														again++;
+														matchCount++;
 													}
 												}
 											}
-											if (again.Equals(files.Length))
+											if (matchCount.Equals(files.Length))
 											{
 												this.AddContentsFiles(item, destContenstListId, files);
 											}
@@ -654,18 +654,17 @@ namespace FTPContentDistributor
 		/// </summary>
 		private bool checkDragObjectType(DragEventArgs e, Type type)
 		{
-			bool ret = false;
+			bool found = false;
 			object dragData = e.Data.GetData("GongSolutions.Wpf.DragDrop");
 			if (dragData != null)
 			{
-				List<string> fileList = new List<string>();
 				if (dragData is IEnumerable)
 				{
 					foreach (object data in (dragData as IEnumerable))
 					{
 						if (data.GetType() == type)
 						{
-							ret = true;
+							found = true;
 							break;
 						}
 					}
@@ -674,20 +673,20 @@ namespace FTPContentDistributor
 				{
 					if (dragData.GetType() == type)
 					{
-						ret = true;
+						found = true;
 					}
 				}
 			}
-			return ret;
+			return found;
 
 		}
 
 		private void ListBox_Drop(object sender, DragEventArgs e)
 		{
-			string fileName_J = string.Empty;
-			string fileName_W = string.Empty;
+			string allowedJpgExtension = string.Empty;
+			string allowedWmvExtension = string.Empty;
 
-			bool flag = false;
+			bool extensionRestricted = false;
 
 			// The same US reservation check as the drop on a list, applied to the currently
 			// selected list.
@@ -708,25 +707,25 @@ namespace FTPContentDistributor
 								string filepath_Ext = Path.GetExtension(contentList.filePathList[0]).ToLower();
 								if (filepath_Ext.Equals(".jpg"))
 								{
-									flag = true;
-									fileName_J = ".jpg";
+									extensionRestricted = true;
+									allowedJpgExtension = ".jpg";
 								}
 								else if (filepath_Ext.Equals(".jpeg"))
 								{
-									flag = true;
-									fileName_J = ".jpeg";
+									extensionRestricted = true;
+									allowedJpgExtension = ".jpeg";
 								}
 								else if (filepath_Ext.Equals(".wmv"))
 								{
-									flag = true;
-									fileName_W = ".wmv";
+									extensionRestricted = true;
+									allowedWmvExtension = ".wmv";
 								}
 							}
 							else
 							{
-								flag = true;
-								fileName_W = ".wmv";
-								fileName_J = ".jpg";
+								extensionRestricted = true;
+								allowedWmvExtension = ".wmv";
+								allowedJpgExtension = ".jpg";
 							}
 						}
 					}
@@ -734,30 +733,30 @@ namespace FTPContentDistributor
 			}
 
 			string[] files = e.Data.GetData(DataFormats.FileDrop) as string[];
-			int again = 0;
-			string checkcode = string.Empty;
+			int matchCount = 0;
+			string firstExtension = string.Empty;
 
-			if (flag)
+			if (extensionRestricted)
 			{
 				if (files != null)
 				{
-					checkcode = string.Empty;
+					firstExtension = string.Empty;
 					for (int i = 0; i < files.Length; i++)
 					{
-						checkcode = Path.GetExtension(files[0].ToLower());
-						if (checkcode.Equals(Path.GetExtension(files[i]).ToLower()))
+						firstExtension = Path.GetExtension(files[0].ToLower());
+						if (firstExtension.Equals(Path.GetExtension(files[i]).ToLower()))
 						{
-							if (fileName_J.Equals(Path.GetExtension(files[i]).ToLower()))
+							if (allowedJpgExtension.Equals(Path.GetExtension(files[i]).ToLower()))
 							{
-								again++;
+								matchCount++;
 							}
-							if (fileName_W.Equals(Path.GetExtension(files[i]).ToLower()))
+							if (allowedWmvExtension.Equals(Path.GetExtension(files[i]).ToLower()))
 							{
-								again++;
+								matchCount++;
 							}
 						}
 					}
-					if (again.Equals(files.Length))
+					if (matchCount.Equals(files.Length))
 					{
 						this.AddContentsFiles(files);
 					}
@@ -794,8 +793,7 @@ namespace FTPContentDistributor
 		/// </summary>		
 		private void AddContentsFiles(ListViewItem item, int? contentsListId, string[] files)
 		{
-			bool result = this.AddContentsFiles(contentsListId, files);
-			if (result)
+			if (this.AddContentsFiles(contentsListId, files))
 			{
 				// Animation for object moving to contents addition
 				// Fade in (0 to 1) repeated for 3 seconds
@@ -813,7 +811,7 @@ namespace FTPContentDistributor
 			if (files != null)
 			{
 				//Determine if all types of files are the same
-				int kind = -1;
+				int kind = ContentsList.KIND_ERR;
 				foreach (string file in files)
 				{
 					// Any folder in the batch rejects the whole batch.
@@ -848,19 +846,19 @@ namespace FTPContentDistributor
 						return false;
 					}
 
-					int kind2 = FileUtility.GetKind(file);
+					int fileKind = FileUtility.GetKind(file);
 					// In Colorado2 mode every file must be wmv or jpg and all of one kind; a
-					// mix, or any other kind, sets kind to -1 and stops the loop.
+					// mix, or any other kind, sets kind to KIND_ERR and stops the loop.
 					if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Colorado2)
 					{
-						if (kind2 == ContentsList.KIND_JPG && kind == ContentsList.KIND_WMV)
-						{ kind = -1; break; }
-						else if (kind2 == ContentsList.KIND_WMV && kind == ContentsList.KIND_JPG)
-						{ kind = -1; break; }
-						else if (kind2 == ContentsList.KIND_WMV || kind2 == ContentsList.KIND_JPG)
-						{ kind = kind2; }
+						if (fileKind == ContentsList.KIND_JPG && kind == ContentsList.KIND_WMV)
+						{ kind = ContentsList.KIND_ERR; break; }
+						else if (fileKind == ContentsList.KIND_WMV && kind == ContentsList.KIND_JPG)
+						{ kind = ContentsList.KIND_ERR; break; }
+						else if (fileKind == ContentsList.KIND_WMV || fileKind == ContentsList.KIND_JPG)
+						{ kind = fileKind; }
 						else
-						{ kind = -1; break; }
+						{ kind = ContentsList.KIND_ERR; break; }
 					}
 					else
 					{
@@ -868,13 +866,13 @@ namespace FTPContentDistributor
 						// extension; kind ends as the kind of the last file.
 						string extension = file.Substring(file.LastIndexOf('.') + 1).ToLower();
 						if (!(extension.Equals("jpg") || extension.Equals("jpeg") || extension.Equals("wmv") || extension.Equals("mp4")))
-						{ kind = -1; break; }
+						{ kind = ContentsList.KIND_ERR; break; }
 						else
-						{ kind = kind2; }
+						{ kind = fileKind; }
 					}
 				}
 
-				if (kind == -1)
+				if (kind == ContentsList.KIND_ERR)
 				{
 					if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Colorado2)
 					{
@@ -902,12 +900,12 @@ namespace FTPContentDistributor
                 // In Topaz mode the only limit is 30 files in a list.
                 if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Topaz)
                 {
-					if (contentsList.Size + files.Length > 30)
+					if (contentsList.Size + files.Length > ContentsList.MAX_CONTENTS)
 					{
 						Dispatcher.BeginInvoke((Action)(() =>
 						{
 							this.Activate();
-							this.ShowErrorDialog(string.Format(Properties.Resources.MESSAGE_ERROR_CONTENTS_MAX_OVER, 30));
+							this.ShowErrorDialog(string.Format(Properties.Resources.MESSAGE_ERROR_CONTENTS_MAX_OVER, ContentsList.MAX_CONTENTS));
 						}));
 						return false;
 					}
@@ -933,12 +931,12 @@ namespace FTPContentDistributor
 						}));
 						return false;
 					}
-					else if (contentsList.Size + files.Length > 30)
+					else if (contentsList.Size + files.Length > ContentsList.MAX_CONTENTS)
 					{
 						Dispatcher.BeginInvoke((Action)(() =>
 						{
 							this.Activate();
-							this.ShowErrorDialog(string.Format(Properties.Resources.MESSAGE_ERROR_CONTENTS_MAX_OVER, 30));
+							this.ShowErrorDialog(string.Format(Properties.Resources.MESSAGE_ERROR_CONTENTS_MAX_OVER, ContentsList.MAX_CONTENTS));
 						}));
 						return false;
 
@@ -950,7 +948,7 @@ namespace FTPContentDistributor
 				// an empty list of kind 0 makes it a wmv list.
 				contentsList.Kind = kind;
 				ContentAll ca = new ContentAll();
-				ca.contentsLists = contentsList;
+				ca.contentsList = contentsList;
 				ca.contentsListId = contentsListId;
 				ca.files = files;
 		
@@ -982,10 +980,10 @@ namespace FTPContentDistributor
 
 				foreach (string file in ca.files)
 				{
-					ca.contentsLists.Add(file, ca.contentsListId == this.selectedContentsListID);
+					ca.contentsList.Add(file, ca.contentsListId == this.selectedContentsListID);
 				}
 
-				this.RefleshContentsListPane(ca.contentsLists);
+				this.RefleshContentsListPane(ca.contentsList);
 
 				this.RefleshContentsListTitleBar();
 
@@ -1002,9 +1000,9 @@ namespace FTPContentDistributor
 			{
 				// At most 50 contents lists; New, Copy and Import all check this before doing
 				// anything.
-				if (this.contentsListControl.GetCount() >= 50)
+				if (this.contentsListControl.GetCount() >= ContentsList.MAX_LISTS)
 				{
-					this.ShowErrorDialog(string.Format(Properties.Resources.MESSAGE_ERROR_CONTENTSLIST_MAX_OVER, 50));
+					this.ShowErrorDialog(string.Format(Properties.Resources.MESSAGE_ERROR_CONTENTSLIST_MAX_OVER, ContentsList.MAX_LISTS));
 					return;
 				}
 
@@ -1161,9 +1159,9 @@ namespace FTPContentDistributor
 		private void Button_ContentsListCopy_Click(object sender, RoutedEventArgs e)
 		{
 			//・For versions of the Core Board, the maximum number of lists should be possible
-			if (this.contentsListControl.GetCount() >= 50)
+			if (this.contentsListControl.GetCount() >= ContentsList.MAX_LISTS)
 			{
-				this.ShowErrorDialog(string.Format(Properties.Resources.MESSAGE_ERROR_CONTENTSLIST_MAX_OVER, 50));
+				this.ShowErrorDialog(string.Format(Properties.Resources.MESSAGE_ERROR_CONTENTSLIST_MAX_OVER, ContentsList.MAX_LISTS));
 				return;
 			}
 
@@ -1182,9 +1180,9 @@ namespace FTPContentDistributor
 		private void Button_ContentsListImport_Click(object sender, RoutedEventArgs e)
 		{
 			//For versions of the Core Board, the maximum number of lists should be possible
-			if (this.contentsListControl.GetCount() >= 50)
+			if (this.contentsListControl.GetCount() >= ContentsList.MAX_LISTS)
 			{
-				this.ShowErrorDialog(string.Format(Properties.Resources.MESSAGE_ERROR_CONTENTSLIST_MAX_OVER, 50));
+				this.ShowErrorDialog(string.Format(Properties.Resources.MESSAGE_ERROR_CONTENTSLIST_MAX_OVER, ContentsList.MAX_LISTS));
 				return;
 			}
 
@@ -1209,7 +1207,7 @@ namespace FTPContentDistributor
 
 				string checkPath = string.Empty;
 
-				bool flag = false;
+				bool imported = false;
 				using (MessageWindow window = new MessageWindow())
 				{
 					window.Owner = this;
@@ -1235,7 +1233,7 @@ namespace FTPContentDistributor
 						{
 							string checkext = string.Empty;
 
-							int again = 0;
+							int matchCount = 0;
 							for (int i = 0; i < contentsExternalFile.FileNameList.Count; i++)
 							{ 
 								if (i == 0)
@@ -1244,11 +1242,11 @@ namespace FTPContentDistributor
 								}
 								if ((checkext != "mp4") && (checkext.Equals(contentsExternalFile.FileNameList[i].Substring(contentsExternalFile.FileNameList[i].LastIndexOf(".") + 1).ToLower())))
 								{
-									again++;
+									matchCount++;
 								}
 							}
 							
-							if (again != contentsExternalFile.FileNameList.Count)
+							if (matchCount != contentsExternalFile.FileNameList.Count)
 							{
 								isSame = false;
 							}
@@ -1304,11 +1302,11 @@ namespace FTPContentDistributor
 								{
 									commonResult = this.contentsListControl.ImportContents(commonResult.Message);
 									checkPath = commonResult.Message;
-									flag = commonResult.Result;
+									imported = commonResult.Result;
 								}
 							}
 
-							if (flag)
+							if (imported)
 							{
 								OpenFolderConfirmDialog openDialog = new OpenFolderConfirmDialog();
 								openDialog.Owner = this;
@@ -1387,20 +1385,20 @@ namespace FTPContentDistributor
 		/// </summary>
 		private void Button_ContentsAdd_Click(object sender, RoutedEventArgs e)
 		{
-			string fileName_J = string.Empty;
-			string fileName_W = string.Empty;
+			string allowedJpgExtension = string.Empty;
+			string allowedWmvExtension = string.Empty;
 
 			OpenFileDialog openFileDialog = new OpenFileDialog();
 			ContentsList contentsList = this.contentsListControl.GetContentsList(this.selectedContentsListID);
 			if (contentsList == null) return;
 			// A full list of 30 files is refused before the dialog opens.
-			if (contentsList.Size >= 30)
+			if (contentsList.Size >= ContentsList.MAX_CONTENTS)
 			{
-				this.ShowErrorDialog(string.Format(Properties.Resources.MESSAGE_ERROR_CONTENTS_MAX_OVER, 30));
+				this.ShowErrorDialog(string.Format(Properties.Resources.MESSAGE_ERROR_CONTENTS_MAX_OVER, ContentsList.MAX_CONTENTS));
 				return;
 			}
 
-			bool flag = false;
+			bool extensionRestricted = false;
 			if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Topaz)
 			{ 
 				ReserveListManager reservemanager = ReserveListManager.GetInstance();
@@ -1417,36 +1415,36 @@ namespace FTPContentDistributor
 								string filepath_Ext= Path.GetExtension(contentsList.filePathList[0]).ToLower();
 								if (filepath_Ext.Equals(".jpg"))
 								{
-									flag = true;
-									fileName_J = ".jpg";
+									extensionRestricted = true;
+									allowedJpgExtension = ".jpg";
 									openFileDialog.Filter = Properties.Resources.FILE_DIALOG_JPEG_FILTER;
 
 								}
 								else if (filepath_Ext.Equals(".jpeg"))
 								{
-									flag = true;
-									fileName_J = ".jpeg";
+									extensionRestricted = true;
+									allowedJpgExtension = ".jpeg";
 									openFileDialog.Filter = Properties.Resources.FILE_DIALOG_JPEG_FILTER;
 								}
 								else if (filepath_Ext.Equals(".wmv"))
 								{
-									flag = true;
-									fileName_W = ".wmv";
+									extensionRestricted = true;
+									allowedWmvExtension = ".wmv";
 									openFileDialog.Filter = Properties.Resources.FILE_DIALOG_WMV_FILTER;
 								}
 							}
 							else
 							{
-								flag = true;
-								fileName_J = ".jpg";
-								fileName_W = ".wmv";
+								extensionRestricted = true;
+								allowedJpgExtension = ".jpg";
+								allowedWmvExtension = ".wmv";
 								openFileDialog.Filter = Properties.Resources.FILE_DIALOG_FILTER;
 							}
 						}
 					}
 				}
 			
-					if (!flag)
+					if (!extensionRestricted)
 					{
 						// FilterIndex is 1-based, so 3 selects the third entry of the Topaz
 						// filter.
@@ -1477,30 +1475,30 @@ namespace FTPContentDistributor
 			{
 				if (ApplicationConfig.CurrentModeType == ApplicationConfig.ModeType.Topaz)
 				{
-					if (!flag)
+					if (!extensionRestricted)
 					{
 						this.AddContentsFiles(openFileDialog.FileNames);
 					}
 					else
 					{
-						int again = 0;
-						string checkcode = string.Empty;
+						int matchCount = 0;
+						string firstExtension = string.Empty;
 						for (int i = 0; i < openFileDialog.FileNames.Length; i++)
 						{
-							checkcode = Path.GetExtension(openFileDialog.FileNames[0].ToLower());
-							if (checkcode.Equals(Path.GetExtension(openFileDialog.FileNames[i]).ToLower()))
+							firstExtension = Path.GetExtension(openFileDialog.FileNames[0].ToLower());
+							if (firstExtension.Equals(Path.GetExtension(openFileDialog.FileNames[i]).ToLower()))
 							{
-								if (fileName_J.Equals(Path.GetExtension(openFileDialog.FileNames[i]).ToLower()))
+								if (allowedJpgExtension.Equals(Path.GetExtension(openFileDialog.FileNames[i]).ToLower()))
 								{
-									again++;
+									matchCount++;
 								}
-								if (fileName_W.Equals(Path.GetExtension(openFileDialog.FileNames[i]).ToLower()))
+								if (allowedWmvExtension.Equals(Path.GetExtension(openFileDialog.FileNames[i]).ToLower()))
 								{
-									again++;
+									matchCount++;
 								}
 							}
 						}
-						if (again.Equals(openFileDialog.FileNames.Length))
+						if (matchCount.Equals(openFileDialog.FileNames.Length))
 						{
 							this.AddContentsFiles(openFileDialog.FileNames);
 						}
@@ -1675,7 +1673,7 @@ namespace FTPContentDistributor
 					// Reset the kind when the list becomes empty
 					if (contentsList.Size == 0)
 					{
-						contentsList.Kind = 0;
+						contentsList.Kind = ContentsList.KIND_TBD;
 						this.RefleshContentsListTitleBar();
 					}
 
@@ -2270,9 +2268,9 @@ namespace FTPContentDistributor
 					break;
 				}
 
-				bool flag= deliver.ConnectionTest(data, ct);
+				bool connected = deliver.ConnectionTest(data, ct);
 				Thread.Sleep(400);
-				if (flag)
+				if (connected)
 				{
 					List<VersionTypeItem> versiontype_list = ApplicationConfig.versionTypeList;
 
@@ -2325,8 +2323,7 @@ namespace FTPContentDistributor
 		{
 			List<ReserveData> reserveDataList = ReserveListManager.GetInstance().GetUnUsedList();
 
-			bool hasUnUsed = reserveDataList != null && reserveDataList.Count > 0;
-			return hasUnUsed;
+			return reserveDataList != null && reserveDataList.Count > 0;
 		}
 
 		private bool hasUsedList()
@@ -2334,8 +2331,7 @@ namespace FTPContentDistributor
 			List<ReserveData> reserveDataList = ReserveListManager.GetInstance().GetUnUsedList();
 			List<ReserveData> reserveDataListType = ReserveListManager.GetInstance().GetUnUsedListType();
 			// True while the combined count of unused entries of both kinds is below 7.
-			bool hasUsed = (reserveDataList != null && (reserveDataList.Count + reserveDataListType.Count) < 7);
-			return hasUsed;
+			return (reserveDataList != null && (reserveDataList.Count + reserveDataListType.Count) < ReserveListManager.MAX_NO);
 		}
 		/// <summary>
 		/// Opens the reservation dialog in Add mode. On OK the reservation is saved, the Contents
@@ -2351,18 +2347,7 @@ namespace FTPContentDistributor
 
 			result = this.ShowDialog(reserveSettingWindow, ReserveSettingWindow.SettingMode.Add);
 
-			bool confirmBoolean;
-
 			if (result == true)
-			{
-				confirmBoolean = true;
-			}
-			else
-			{
-				confirmBoolean = false;
-			}
-
-			if (confirmBoolean)
 			{
 				this.reserveListControl.Update(data);
 				this.RefleshContentsListTitleBar();
@@ -2460,8 +2445,7 @@ namespace FTPContentDistributor
 			reserveSettingWindow.Owner = this;
 			reserveSettingWindow.Title = Properties.Resources.RESERVE_SETTING_TITLE_EDIT;
 
-			bool? resultEdit = this.ShowDialog(reserveSettingWindow, ReserveSettingWindow.SettingMode.Edit);
-			if (resultEdit == true)
+			if (this.ShowDialog(reserveSettingWindow, ReserveSettingWindow.SettingMode.Edit) == true)
 			{
 				this.reserveListControl.Update(target);
 				this.RefleshContentsListTitleBar();
@@ -2498,7 +2482,7 @@ namespace FTPContentDistributor
 			reserveSettingWindow.Owner = this;
 			reserveSettingWindow.Title = Properties.Resources.RESERVE_SETTING_TITLE_EDIT;
 
-			bool? resultEdit = this.ShowDialog(reserveSettingWindow, ReserveSettingWindow.SettingMode.View);
+			this.ShowDialog(reserveSettingWindow, ReserveSettingWindow.SettingMode.View);
 		}
 
 
@@ -2519,8 +2503,7 @@ namespace FTPContentDistributor
 			{
 				confirmDialog.Owner = this;
 				confirmDialog.TextBlock_Message.Text = string.Format(Properties.Resources.MESSAGE_CONFIRM_RESERVE_DELETE);
-				bool? resultConfirm = this.ShowDialog(confirmDialog);
-				if (resultConfirm == true)
+				if (this.ShowDialog(confirmDialog) == true)
 				{
 					foreach (ReserveData data in reserveDatas)
 					{
@@ -2873,7 +2856,7 @@ namespace FTPContentDistributor
 					ReserveSettingWindow reserveSettingWindow = new ReserveSettingWindow(target);
 					reserveSettingWindow.Owner = this;
 					reserveSettingWindow.Title = Properties.Resources.RESERVE_SETTING_TITLE_EDIT;
-					bool? resultEdit = this.ShowDialog(reserveSettingWindow, ReserveSettingWindow.SettingMode.View);
+					this.ShowDialog(reserveSettingWindow, ReserveSettingWindow.SettingMode.View);
 				}
 			}
 		}
@@ -2915,7 +2898,7 @@ namespace FTPContentDistributor
 			ReserveListControl dataContext = this.ReserveList.DataContext as ReserveListControl;
 
 			int targetCount = 0;
-			int targetNullCount = 0;
+			int savedTargetCount = 0;
 			int disableCount = 0;
 			foreach (ReserveData data in dataContext.List)
 			{
@@ -2932,7 +2915,7 @@ namespace FTPContentDistributor
 
 								if (data.Id != null)
 								{
-									targetNullCount++;
+									savedTargetCount++;
 								}
 							}
 						}
@@ -2951,7 +2934,7 @@ namespace FTPContentDistributor
 
 								if (data.Id != null)
 								{
-									targetNullCount++;
+									savedTargetCount++;
 								}
 							}
 						}
@@ -2973,17 +2956,17 @@ namespace FTPContentDistributor
 			}
 			else if (targetCount == 1)//Only info display
 			{
-				this.Button_Reserve_Log.IsEnabled = targetNullCount > 0;
-				this.Button_Reserve_Delete.IsEnabled = targetNullCount > 0;
+				this.Button_Reserve_Log.IsEnabled = savedTargetCount > 0;
+				this.Button_Reserve_Delete.IsEnabled = savedTargetCount > 0;
 				this.Button_Reserve_Edit.IsEnabled = true;
-				this.Button_Reserve_Deliver_Now.IsEnabled = targetNullCount > 0;
+				this.Button_Reserve_Deliver_Now.IsEnabled = savedTargetCount > 0;
 			}
 			else//Plural selection
 			{
 				this.Button_Reserve_Log.IsEnabled = false;
-				this.Button_Reserve_Delete.IsEnabled = targetNullCount > 0;
+				this.Button_Reserve_Delete.IsEnabled = savedTargetCount > 0;
 				this.Button_Reserve_Edit.IsEnabled = false;
-				this.Button_Reserve_Deliver_Now.IsEnabled = targetNullCount > 0;
+				this.Button_Reserve_Deliver_Now.IsEnabled = savedTargetCount > 0;
 			}
 
 			// List allSelectCheckbox switch
@@ -3557,11 +3540,11 @@ namespace FTPContentDistributor
 					settingWindow.CheckBox_Reserve.IsChecked = settingData.StartupReserveWindow;
 					settingWindow.CheckBox_PowerControlEnable.IsChecked = settingData.PowerControlEnable;
 
-					if (settingData.PowerControlType == 0)
+					if (settingData.PowerControlType == (int)PowerControlData.Types.Shutdown)
 					{
 						settingWindow.RadioButton_Shutdown.IsChecked = true;
 					}
-					else if (settingData.PowerControlType == 1)
+					else if (settingData.PowerControlType == (int)PowerControlData.Types.Reboot)
 					{
 						settingWindow.RadioButton_Reboot.IsChecked = true;
 					}
@@ -3752,7 +3735,7 @@ namespace FTPContentDistributor
 		/// Converts size and minimum size from device pixels with the display transform; with no
 		/// presentation source the values are only rounded.
 		/// </summary>
-		private void AdjustWindowPosition()
+		private void AdjustWindowSize()
 		{
 			double scaleX = 1;
 			double scaleY = 1;
